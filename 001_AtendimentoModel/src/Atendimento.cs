@@ -1,4 +1,4 @@
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations;

@@ -1,5 +1,5 @@
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Atendimento.Model.Interface;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -6,8 +6,8 @@ namespace Atendimento.Model
     using System.ComponentModel.DataAnnotations.Schema;
     using System.Runtime.Serialization;
     using System.Text;
-    using Atendimento.Model.Auxiliares;
-    using Atendimento.Model.Enum.Enuns;
+    using global::Atendimento.Model.Auxiliares;
+    using static global::Atendimento.Model.Enum.Enuns;
 
     /// <summary>
     /// Classe ficha médica

@@ -2,8 +2,8 @@ namespace Atendimento.Model
 {
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
-    using Atendimento.Model.Auxiliares;
-    using Atendimento.Model.Enum.Enuns;
+    using global::Atendimento.Model.Auxiliares;
+    using static global::Atendimento.Model.Enum.Enuns;
 
     /// <summary>
     /// Classe de sexo

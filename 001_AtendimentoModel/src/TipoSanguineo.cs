@@ -1,7 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 
 namespace Atendimento.Model
 {

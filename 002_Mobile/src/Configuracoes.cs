@@ -145,7 +145,7 @@ namespace Mobile
                 if (parameters.ContainsKey("APIUrl"))
                     return parameters["APIUrl"];
                 else
-                    return "https://api-server.example";
+                    return Constantes.APIUrl;
             }
         }
 

@@ -12,8 +12,8 @@ namespace Mobile.SAL
         /// Each access builds a new Refit client over the shared HttpClient, so no client state
         /// outlives a single call.
         /// </summary>
-        static IApp apiClient => RestService.For<IApp>(httpApiClient.Client);
-        static IApp apiSecurityClient => RestService.For<IApp>(httpApiClient.Security);
+        static IApp apiClient => RestService.For<IApp>(httpApiClient.Client, httpApiClient.Settings);
+        static IApp apiSecurityClient => RestService.For<IApp>(httpApiClient.Security, httpApiClient.Settings);
 
         /// <summary>
         /// Any failure, including network errors, reads as "no mandatory update", so the app keeps

@@ -1,5 +1,5 @@
 using Atendimento.Model;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Newtonsoft.Json;
 using Refit;
 using System;
@@ -15,7 +15,7 @@ namespace Mobile.SAL
         /// <summary>
         /// Each access builds a new Refit client over the shared HttpClient.
         /// </summary>
-        static IAtendimento apiClient => RestService.For<IAtendimento>(httpApiClient.Client);
+        static IAtendimento apiClient => RestService.For<IAtendimento>(httpApiClient.Client, httpApiClient.Settings);
 
         public static async System.Threading.Tasks.Task<Atendimento.Model.Atendimento> GetAtendimento(int id)
         {

@@ -16,7 +16,7 @@ namespace Mobile.SAL
         /// <summary>
         /// Every maps request below goes through the maps HttpClient, not the back-end one.
         /// </summary>
-        static IEndereco apiClient => RestService.For<IEndereco>(GMapshttpApiClient.Client);
+        static IEndereco apiClient => RestService.For<IEndereco>(GMapshttpApiClient.Client, httpApiClient.Settings);
 
         public static async System.Threading.Tasks.Task<Endereco> GetEnderecoLatLng(double lat, double lng)
         {

@@ -9,7 +9,7 @@ namespace Mobile.SAL
 {
     public static class apiErro
     {
-        static IErro apiClient => RestService.For<IErro>( httpApiClient.Client );
+        static IErro apiClient => RestService.For<IErro>(httpApiClient.Client, httpApiClient.Settings);
 
         public static async Task ErroLog(Guid idUsuario, string erro)
         {

@@ -16,7 +16,7 @@ namespace Mobile.SAL
         {
             get
             {
-                IHospital x = RestService.For<IHospital>(GMapshttpApiClient.Client);
+                IHospital x = RestService.For<IHospital>(GMapshttpApiClient.Client, httpApiClient.Settings);
 
                 return x;
             }

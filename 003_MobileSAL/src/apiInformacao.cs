@@ -13,7 +13,7 @@ namespace Mobile.SAL
         /// A new Refit client is built on every access, over a fresh HttpClient, so a token stored
         /// after login applies from the next call on.
         /// </summary>
-        private static IInformacao apiClient { get { return RestService.For<IInformacao>(httpApiClient.Client); } }
+        private static IInformacao apiClient { get { return RestService.For<IInformacao>(httpApiClient.Client, httpApiClient.Settings); } }
 
         public async static Task<List<Informacao>> GetLista()
         {

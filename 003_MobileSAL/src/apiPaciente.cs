@@ -15,7 +15,7 @@ namespace Mobile.SAL
         /// </summary>
         private static IPaciente apiClient
         {
-            get { return RestService.For<IPaciente>(httpApiClient.Client); }
+            get { return RestService.For<IPaciente>(httpApiClient.Client, httpApiClient.Settings); }
         }
 
         /// <summary>

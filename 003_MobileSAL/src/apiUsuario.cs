@@ -15,7 +15,7 @@ namespace Mobile.SAL
         /// </summary>
         private static IUsuario apiClient
         {
-            get { return RestService.For<IUsuario>(httpApiClient.Client); }
+            get { return RestService.For<IUsuario>(httpApiClient.Client, httpApiClient.Settings); }
         }
 
         /// <summary>

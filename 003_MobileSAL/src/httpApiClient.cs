@@ -1,6 +1,7 @@
 using Atendimento.Model.Auxiliares;
 using ModernHttpClient;
 using Newtonsoft.Json;
+using Refit;
 using System;
 using System.Net;
 using System.Net.Http;
@@ -18,7 +19,7 @@ namespace Mobile.SAL
         public static HttpClient Client { get {
                 NativeMessageHandler Handler = new NativeMessageHandler();
                 Handler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
-                HttpClient Client = new HttpClient(Handler) {  BaseAddress = new Uri("https://maps.googleapis.com/maps/api"), Timeout = TimeSpan.FromMinutes(1) };
+                HttpClient Client = new HttpClient(Handler) {  BaseAddress = new Uri(Constantes.APIGMapsApiURL), Timeout = TimeSpan.FromMinutes(1) };
                 Client.DefaultRequestHeaders.Accept.Clear();                
                 Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 return Client;
@@ -32,12 +33,17 @@ namespace Mobile.SAL
     /// </summary>
     public static class httpApiClient
     {
+        /// <summary>
+        /// Bodies are read and written with Json.NET, which honours the model's DataContract.
+        /// </summary>
+        public static readonly RefitSettings Settings = new RefitSettings(new NewtonsoftJsonContentSerializer());
+
         public static HttpClient Client { get {
                 NativeMessageHandler Handler = new NativeMessageHandler();
                 Handler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
                 Handler.Timeout = TimeSpan.FromSeconds(120);  
 
-                HttpClient Client = new HttpClient(Handler) { BaseAddress = new Uri("https://service.example"), Timeout = TimeSpan.FromSeconds(120) };
+                HttpClient Client = new HttpClient(Handler) { BaseAddress = new Uri(Constantes.APIUrl), Timeout = TimeSpan.FromSeconds(120) };
 
                 Client.DefaultRequestHeaders.Accept.Clear();                
                 Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));                
@@ -66,7 +72,7 @@ namespace Mobile.SAL
             get {
                 var oauthHandler = new NativeMessageHandler();
                 oauthHandler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
-                return new HttpClient(oauthHandler) { BaseAddress = new Uri("https://service.example"), Timeout = TimeSpan.FromSeconds(30) };
+                return new HttpClient(oauthHandler) { BaseAddress = new Uri(Constantes.APIUrl), Timeout = TimeSpan.FromSeconds(30) };
             }
         }
 

@@ -3,20 +3,21 @@ using System;
 namespace Atendimento.Model.Auxiliares
 {
     /// <summary>
-    /// Service endpoints and keys used by the app.
+    /// Service endpoints and keys used by the app. Each address can be replaced by the
+    /// environment variable named beside it.
     /// </summary>
     public class Constantes
     {
         public const string FacebookClientId = "YOUR_FACEBOOK_APP_ID";
 
-        public const string APIUrl = "https://api-service.example";
+        public static readonly string APIUrl = Environment.GetEnvironmentVariable("ATENDIMENTO_API_URL") ?? "https://api-service.example";
         /// <summary>
         /// Replaces every "https" in the URL, not just the scheme.
         /// </summary>
         public static readonly string APIUrlHttp = Constantes.APIUrl.Replace("https", "http");
 
         public const string APIGMapsKey = "YOUR_GOOGLE_MAPS_API_KEY";
-        public const string APIGMapsApiURL = "https://maps.googleapis.com/maps/api";
+        public static readonly string APIGMapsApiURL = Environment.GetEnvironmentVariable("ATENDIMENTO_MAPS_URL") ?? "https://maps.googleapis.com/maps/api";
 
     }
 }

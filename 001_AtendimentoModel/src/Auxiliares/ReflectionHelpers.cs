@@ -11,7 +11,7 @@ namespace Atendimento.Model.Auxiliares
         /// Returns null for null input or for a value with no matching field, such as an undefined
         /// number or a combination of flags.
         /// </summary>
-        public static string Description(object objEnum)
+        public static string Description(this object objEnum)
         {
 
             if (objEnum == null)
@@ -51,7 +51,7 @@ namespace Atendimento.Model.Auxiliares
         /// by name. Members without one match by name. Matching is case-sensitive and the first
         /// match wins.
         /// </summary>
-        public static T GetValueFromDescription<T>(string description)
+        public static T GetValueFromDescription<T>(this string description)
         {
             var type = typeof(T);
             if (!type.IsEnum)

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Acr.UserDialogs;
 using Atendimento.Model;
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.Behaviors;
 using Mobile.ViewModels;
 using Xamarin.Forms;
@@ -137,8 +137,8 @@ namespace Mobile.Pages
             };
             // The sex picker holds the enum names as text, so the bound Sexo value must equal one
             // of these names to appear selected.
-            entrySexo.Items.Add(EnumSexo.Masculino.ToString());
-            entrySexo.Items.Add(EnumSexo.Feminino.ToString());
+            entrySexo.Items.Add(EnumSexo.MASCULINO.ToString());
+            entrySexo.Items.Add(EnumSexo.FEMININO.ToString());
             entrySexo.SetBinding(Picker.SelectedItemProperty, "Sexo");
 
             Picker entryTipoIdade = new Picker
@@ -147,9 +147,9 @@ namespace Mobile.Pages
             };
             // The age-type picker holds the Description texts, so the bound TipoIdade value must
             // use those same strings to be selected.
-            entryTipoIdade.Items.Add(EnumTipoIdade.Anos.Description());
-            entryTipoIdade.Items.Add(EnumTipoIdade.Meses.Description());
-            entryTipoIdade.Items.Add(EnumTipoIdade.Dias.Description());
+            entryTipoIdade.Items.Add(EnumTipoIdade.ANOS.Description());
+            entryTipoIdade.Items.Add(EnumTipoIdade.MESES.Description());
+            entryTipoIdade.Items.Add(EnumTipoIdade.DIAS.Description());
             entryTipoIdade.SetBinding(Picker.SelectedItemProperty, "TipoIdade");
 
             Label labelIdade = new Label

@@ -1,9 +1,8 @@
 using Atendimento.Model;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.Behaviors;
 using Mobile.Converters;
 using Mobile.ViewModels;
-using Mobile.Windows.Dialog;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
@@ -168,8 +167,8 @@ namespace Mobile.Pages
             };
             // The sex options are the enum names as text, so the value bound to "Sexo" must match
             // those names exactly.
-            pickerSexo.Items.Add(EnumSexo.Masculino.ToString());
-            pickerSexo.Items.Add(EnumSexo.Feminino.ToString());
+            pickerSexo.Items.Add(EnumSexo.MASCULINO.ToString());
+            pickerSexo.Items.Add(EnumSexo.FEMININO.ToString());
 
             pickerSexo.SetBinding(Picker.SelectedItemProperty, ("Sexo"));
             #endregion

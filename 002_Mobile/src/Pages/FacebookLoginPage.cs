@@ -124,8 +124,8 @@ namespace Mobile.Pages
 						// opens with name, e-mail and Facebook data.
 						try
 						{
-							usuario.IdSexo = (facebookProfile.Gender == "male") ? Enuns.EnumSexo.Masculino :
-							                 (facebookProfile.Gender == "female") ? Enuns.EnumSexo.Feminino : Enuns.EnumSexo.Outro;
+							usuario.IdSexo = (facebookProfile.Gender == "male") ? Enuns.EnumSexo.MASCULINO :
+							                 (facebookProfile.Gender == "female") ? Enuns.EnumSexo.FEMININO : Enuns.EnumSexo.NAO_INFORMADO;
 							// A default birthday means Facebook sent none, so the date stays null.
 							usuario.DataNascimento = facebookProfile.birthday == default(DateTime) ? default(DateTimeOffset?) :
 										 new DateTimeOffset(facebookProfile.birthday);

@@ -3,7 +3,7 @@ using System;
 using Mobile.Behaviors;
 using Mobile.ViewModels;
 using Atendimento.Model;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Atendimento.Model.Auxiliares;
 
 namespace Mobile.Pages

@@ -1,6 +1,6 @@
 using Atendimento.Model;
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.Controls;
 using Mobile.Converters;
 using Mobile.DataTemplates;

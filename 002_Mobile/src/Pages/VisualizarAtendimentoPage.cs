@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using Mobile.Converters;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.Helpers;
 using Mobile.ViewModels;
 using Xamarin.Forms;
 using Plugin.DeviceInfo;
 using System.Text.RegularExpressions;
-using Mobile.ViewModels.Base;
 using System.Threading.Tasks;
 
 namespace Mobile.Pages
@@ -85,12 +84,12 @@ namespace Mobile.Pages
 
             // Only Aberto (open) allows cancelling, and only Cancelado (cancelled) allows
             // resending. Every other status leaves the toolbar empty.
-            if (_model.IdAtendimentoStatus == EnumAtendimentoStatus.Aberto)
+            if (_model.IdAtendimentoStatus == EnumAtendimentoStatus.ABERTO)
             {
                 ToolbarItems.Add(BtnCancelar);
                 ToolbarItems.Remove(BtnReenviar);
             }
-            else if (_model.IdAtendimentoStatus == EnumAtendimentoStatus.Cancelado)
+            else if (_model.IdAtendimentoStatus == EnumAtendimentoStatus.CANCELADO)
             {
                 ToolbarItems.Add(BtnReenviar);
                 ToolbarItems.Remove(BtnCancelar);
@@ -112,16 +111,16 @@ namespace Mobile.Pages
             // blue, Finalizado green, Cancelado red. Any other value is grey.
             switch (_model.IdAtendimentoStatus)
             {
-                case EnumAtendimentoStatus.Enviado:
+                case EnumAtendimentoStatus.RECEBIDO:
                     labelStatusValue.TextColor = Color.Black;
                     break;
-                case EnumAtendimentoStatus.Aberto:
+                case EnumAtendimentoStatus.ABERTO:
                     labelStatusValue.TextColor = Color.Blue;
                     break;
-                case EnumAtendimentoStatus.Finalizado:
+                case EnumAtendimentoStatus.CONCLUIDO:
                     labelStatusValue.TextColor = Color.Green;
                     break;
-                case EnumAtendimentoStatus.Cancelado:
+                case EnumAtendimentoStatus.CANCELADO:
                     labelStatusValue.TextColor = Color.Red;
                     break;
                 default:
@@ -934,7 +933,7 @@ namespace Mobile.Pages
 
             // The API reports that this user already has a request in progress. IdSSO is then that
             // existing request's number.
-            if (result.StatusApi == EnumAtendimentoStatusApi.AtendimentoAbertoUsuario)
+            if (result.StatusApi == EnumAtendimentoStatusApi.DUPLICADO)
             {
                 Titulo = "Atendimento em andamento!";
                 Mensagem = $"Já existe um atendimento em andamento Nº {FormatarIdSSO(result.IdSSO)} aberto pelo seu usuário. Verifique a lista de atendimentos ou disque 192 para mais informações.";
@@ -942,7 +941,7 @@ namespace Mobile.Pages
 
             // The API reports that the patient already has an open request. Since this check comes
             // second, it would win if both conditions could match.
-            if (result.StatusApi == EnumAtendimentoStatusApi.UsuarioPossuiAtendimentoAberto)
+            if (result.StatusApi == EnumAtendimentoStatusApi.EM_ANDAMENTO)
             {
                 Titulo = "Atendimento em andamento!";
                 Mensagem = $"Já existe um atendimento aberto para o paciente informado. Entre em contato com o SAMU 192 e informe o Nº {FormatarIdSSO(result.IdSSO)} para mais informações.";

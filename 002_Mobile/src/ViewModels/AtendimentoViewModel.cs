@@ -13,7 +13,7 @@ using Mobile.Pages;
 using Acr.UserDialogs;
 
 using Atendimento.Model;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.SAL;
 using Atendimento.Model.Auxiliares;
 using System.Text.RegularExpressions;
@@ -26,7 +26,7 @@ namespace Mobile.ViewModels
     /// </summary>
     public class AtendimentoViewModel : INotifyPropertyChanged
     {
-        readonly FluentValidation.IValidator _validator;
+        readonly FluentValidation.IValidator<Atendimento.Model.Atendimento> _validator;
         internal AtendimentoPage _parent;
         public AtendimentoViewModel(Atendimento.Model.Atendimento atendimento)
         {
@@ -93,12 +93,12 @@ namespace Mobile.ViewModels
             {
                 // NI maps to null so the picker shows no choice, and the setter maps an empty
                 // value back to NI. Other values round-trip through Description().
-                return _atendimento.Paciente.IdTipoIdade == EnumTipoIdade.NI ? null : _atendimento.Paciente.IdTipoIdade.Description();
+                return _atendimento.Paciente.IdTipoIdade == EnumTipoIdade.NAO_INFORMADO ? null : _atendimento.Paciente.IdTipoIdade.Description();
             }
             set
             {
                 _atendimento.Paciente.IdTipoIdade = string.IsNullOrWhiteSpace(value)
-                            ? EnumTipoIdade.NI
+                            ? EnumTipoIdade.NAO_INFORMADO
                             : value.GetValueFromDescription<EnumTipoIdade>();
                 OnPropertyChanged("TipoIdade");
             }
@@ -107,13 +107,13 @@ namespace Mobile.ViewModels
         {
             get
             {
-                return _atendimento.Paciente.IdSexo == EnumSexo.NI ? null : _atendimento.Paciente.IdSexo.ToString();
+                return _atendimento.Paciente.IdSexo == EnumSexo.NAO_INFORMADO ? null : _atendimento.Paciente.IdSexo.ToString();
             }
             set
             {
                 // Enum.Parse throws when the text is not an EnumSexo member name.
                 _atendimento.Paciente.IdSexo = string.IsNullOrWhiteSpace(value)
-                        ? EnumSexo.NI
+                        ? EnumSexo.NAO_INFORMADO
                         : (EnumSexo)Enum.Parse(typeof(EnumSexo), value);
 
                 OnPropertyChanged("Sexo");
@@ -337,12 +337,12 @@ namespace Mobile.ViewModels
             // when a request is already open, and they still show the returned number.
             var atendimentoMensagemAviso = $"Para prosseguir com o atendimento ligue para o SAMU 192 e informe o Nº {FormatarIdSSO(result.IdSSO)}.";
 
-            if (result.StatusApi == EnumAtendimentoStatusApi.AtendimentoEmAberto)
+            if (result.StatusApi == EnumAtendimentoStatusApi.DUPLICADO)
             {
                 atendimentoTitulo = "Atendimento em andamento!";
                 atendimentoMensagemAviso = $"Já existe um atendimento em andamento Nº {FormatarIdSSO(result.IdSSO)} aberto pelo seu usuário. Verifique a lista de atendimentos ou disque 192 para mais informações.";
             }
-            if (result.StatusApi == EnumAtendimentoStatusApi.PacienteComAtendimentoAbertoAPI)
+            if (result.StatusApi == EnumAtendimentoStatusApi.EM_ANDAMENTO)
             {
                 atendimentoTitulo = "Atendimento em andamento!";
                 atendimentoMensagemAviso = $"Já existe um atendimento aberto para o paciente informado. Entre em contato com o SAMU 192 e informe o Nº {FormatarIdSSO(result.IdSSO)} para mais informações.";

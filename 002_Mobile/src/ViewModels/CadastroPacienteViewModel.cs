@@ -1,6 +1,6 @@
 using Atendimento.Model;
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using FluentValidation;
 using Mobile.Pages;
 using Mobile.SAL;
@@ -22,7 +22,7 @@ namespace Mobile.ViewModels
     /// </summary>
     public class CadastroPacienteViewModel : INotifyPropertyChanged
     {
-        readonly IValidator _validator;
+        readonly IValidator<Paciente> _validator;
         Paciente _paciente;
 
         internal CadastroPacientePage _parent;
@@ -57,11 +57,11 @@ namespace Mobile.ViewModels
             get
             {
                 // NaoInformado is returned as null, so nothing appears selected.
-                return _paciente.IdTipoIdade == EnumTipoIdade.NaoInformado ? null : _paciente.IdTipoIdade.Description();
+                return _paciente.IdTipoIdade == EnumTipoIdade.NAO_INFORMADO ? null : _paciente.IdTipoIdade.Description();
             }
             set
             {
-                _paciente.IdTipoIdade = string.IsNullOrWhiteSpace(value) ? EnumTipoIdade.NaoInformado : value.GetValueFromDescription<EnumTipoIdade>();
+                _paciente.IdTipoIdade = string.IsNullOrWhiteSpace(value) ? EnumTipoIdade.NAO_INFORMADO : value.GetValueFromDescription<EnumTipoIdade>();
                 OnPropertyChanged("TipoIdade");
             }
         }
@@ -72,11 +72,11 @@ namespace Mobile.ViewModels
                 // Unlike TipoIdade, sex uses the enum member name, not its description. The
                 // setter's Enum.Parse throws ArgumentException for any text that is not a member
                 // name.
-                return _paciente.IdSexo == EnumSexo.NaoInformado ? null : _paciente.IdSexo.ToString();
+                return _paciente.IdSexo == EnumSexo.NAO_INFORMADO ? null : _paciente.IdSexo.ToString();
             }
             set
             {      
-                _paciente.IdSexo = string.IsNullOrWhiteSpace(value) ? EnumSexo.NaoInformado : ((EnumSexo)Enum.Parse(typeof(EnumSexo), value));
+                _paciente.IdSexo = string.IsNullOrWhiteSpace(value) ? EnumSexo.NAO_INFORMADO : ((EnumSexo)Enum.Parse(typeof(EnumSexo), value));
                 OnPropertyChanged("Sexo");
             }
         }

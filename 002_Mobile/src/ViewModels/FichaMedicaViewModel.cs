@@ -1,6 +1,6 @@
 using Atendimento.Model;
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using FluentValidation;
 using Mobile.SAL;
 using System.ComponentModel;
@@ -19,7 +19,7 @@ namespace Mobile.ViewModels
     /// </summary>
     public class FichaMedicaViewModel : INotifyPropertyChanged
     {
-        readonly IValidator _validator;
+        readonly IValidator<FichaMedica> _validator;
         FichaMedica _fichaMedica;
         
         public int IdPaciente;
@@ -48,7 +48,7 @@ namespace Mobile.ViewModels
             set
             {
                 // A blank or whitespace choice maps to NaoInformada instead of being parsed.
-                _fichaMedica.IdTipoSanguineo = string.IsNullOrWhiteSpace(value) ? EnumTipoSanguineo.NaoInformada : value.GetValueFromDescription<EnumTipoSanguineo>();
+                _fichaMedica.IdTipoSanguineo = string.IsNullOrWhiteSpace(value) ? EnumTipoSanguineo.NAO_INFORMADO : value.GetValueFromDescription<EnumTipoSanguineo>();
                 OnPropertyChanged("TipoSanguineo");
             }
         }

@@ -1,5 +1,5 @@
 using Atendimento.Model;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.Pages;
 using Mobile.SAL;
 using System;

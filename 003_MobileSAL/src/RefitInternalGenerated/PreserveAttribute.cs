@@ -4,7 +4,7 @@ using System.Net.Http.Headers;
 using Refit;
 using Atendimento.Model;
 using Atendimento.Model.Auxiliares;
-using Atendimento.Model.Enum.Enuns;
+using static Atendimento.Model.Enum.Enuns;
 using Mobile.SAL.GoogleApi.Auxiliares;
 
 // Preserves generated class when building as a library

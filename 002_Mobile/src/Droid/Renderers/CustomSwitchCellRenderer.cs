@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using Android.Views;
+using View = Android.Views.View;
 using Mobile.Controls;
 using Mobile.Droid.Renderers;
 using Xamarin.Forms;

@@ -281,7 +281,7 @@ namespace Mobile.Droid.Services
                     _atendimento = new Atendimento.Model.Atendimento()
                     {
                         DtAberturaAtendimento = DateTime.Now,
-                        IdAtendimentoStatus = Atendimento.Model.Enum.Enuns.EnumAtendimentoStatus.AguardandoAprovacao,
+                        IdAtendimentoStatus = Atendimento.Model.Enum.Enuns.EnumAtendimentoStatus.ABERTO,
                         IdPaciente = Configuracoes.Usuario.Id,
                         NmCidade = Configuracoes.Usuario.NmCidade,
                         NmSolicitante = Configuracoes.Usuario.Nome,
@@ -501,12 +501,12 @@ namespace Mobile.Droid.Services
             var mensagem = "Para prosseguir com o atendimento ligue para o SAMU 192 e informe o Nº " + FormatarIdSSO(result.IdSSO) + ".";
             // Duplicado and Recusado still carry an IdSSO, which is shown in place of the
             // new-request message.
-            if (result.StatusApi == Atendimento.Model.Enum.Enuns.EnumAtendimentoStatusApi.Duplicado)
+            if (result.StatusApi == Atendimento.Model.Enum.Enuns.EnumAtendimentoStatusApi.DUPLICADO)
             {
                 titulo = "Atendimento em andamento!";
                 mensagem = "Já existe um atendimento em andamento Nº " + FormatarIdSSO(result.IdSSO) + " aberto pelo seu usuário. Verifique a lista de atendimentos ou disque 192 para mais informações.";
             }
-            else if (result.StatusApi == Atendimento.Model.Enum.Enuns.EnumAtendimentoStatusApi.Recusado)
+            else if (result.StatusApi == Atendimento.Model.Enum.Enuns.EnumAtendimentoStatusApi.EM_ANDAMENTO)
             {
                 titulo = "Atendimento em andamento!";
                 mensagem = "Já existe um atendimento aberto para o paciente informado. Entre em contato com o SAMU 192 e informe o Nº " + FormatarIdSSO(result.IdSSO) + " para mais informações.";
