@@ -54,8 +54,9 @@ namespace Android.App
         }
 
         internal void Criar() => OnCreate(null);
-        internal void Pausar() { if (!pausada) OnPause(); }
-        internal void Retomar() { if (pausada) OnResume(); }
+        /// <summary>The phone goes to the background (pausar) and back (retomar).</summary>
+        public void Pausar() { if (!pausada) OnPause(); }
+        public void Retomar() { if (pausada) OnResume(); }
     }
 
     public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }
