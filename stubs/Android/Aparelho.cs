@@ -36,6 +36,9 @@ namespace Stubs
         public static readonly List<string> Enderecos = new List<string>();
         public static string Carregando;
 
+        /// <summary>The user's answers to permission prompts, kept until the app's data is erased.</summary>
+        public static readonly Dictionary<string, string> Permissoes = new Dictionary<string, string>();
+
         /// <summary>Last GPS fix typed by the user: latitude, longitude, speed in m/s.</summary>
         public static (double lat, double lng, float velocidade)? Gps;
         public static event Action<double, double, float> GpsMudou;
@@ -118,6 +121,16 @@ namespace Stubs
                 foreach (var e in Enderecos) linhas.Add("[aberto] " + e);
             }
             return linhas;
+        }
+
+        /// <summary>Nothing shown over the app and no GPS fix: the phone as switched on.</summary>
+        public static void Limpar()
+        {
+            lock (trava)
+            {
+                Dialogos.Clear(); Toasts.Clear(); Notificacoes.Clear(); Chamadas.Clear(); Enderecos.Clear();
+                Carregando = null; Gps = null;
+            }
         }
 
         /// <summary>Toasts are seen once: the screen shown after them no longer has them.</summary>

@@ -2,6 +2,7 @@
 // MainLauncher activity on its main thread, then takes commands and shows the screen.
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
@@ -27,6 +28,26 @@ namespace Dispositivo
             thread.Start();
             pronto.Wait();
             return new Telefone();
+        }
+
+        /// <summary>
+        /// Closes the app and launches it again, as a user who quits it and starts it anew;
+        /// with apagarDados the phone's storage is emptied first, as for a new install.
+        /// </summary>
+        public void Reiniciar(bool apagarDados)
+        {
+            Aparelho.Invocar(() =>
+            {
+                foreach (var servico in Sistema.Servicos.Keys.ToList()) new Android.Content.Context().StopService(new Android.Content.Intent(null, servico));
+                foreach (var atividade in Sistema.Atividades.ToList()) atividade.Finish();
+                Aparelho.Limpar();
+                if (apagarDados && Directory.Exists(Aparelho.Armazenamento)) Directory.Delete(Aparelho.Armazenamento, true);
+                if (apagarDados) Aparelho.Permissoes.Clear();
+                Directory.CreateDirectory(Aparelho.Armazenamento);
+                Sistema.IniciarApp(typeof(Mobile.App).Assembly);
+                return 0;
+            });
+            ultima = null;
         }
 
         /// <summary>The screen as it is now; what is on it can be acted on by number.</summary>

@@ -51,20 +51,20 @@ namespace Plugin.Permissions
 
         class PermissoesDoAparelho : IPermissions
         {
-            readonly Dictionary<Permission, PermissionStatus> respostas = new Dictionary<Permission, PermissionStatus>();
+            static Dictionary<string, string> respostas => Aparelho.Permissoes;
 
             public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) =>
-                Task.FromResult(respostas.TryGetValue(permission, out var s) ? s : PermissionStatus.Unknown);
+                Task.FromResult(respostas.TryGetValue(permission.ToString(), out var s) ? Enum.Parse<PermissionStatus>(s) : PermissionStatus.Unknown);
 
             public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission) =>
-                Task.FromResult(respostas.TryGetValue(permission, out var s) && s == PermissionStatus.Denied);
+                Task.FromResult(respostas.GetValueOrDefault(permission.ToString()) == nameof(PermissionStatus.Denied));
 
             public async Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
             {
                 var resultado = new Dictionary<Permission, PermissionStatus>();
                 foreach (var p in permissions)
                 {
-                    if (!respostas.TryGetValue(p, out var s) || s != PermissionStatus.Granted)
+                    if (respostas.GetValueOrDefault(p.ToString()) != nameof(PermissionStatus.Granted))
                     {
                         var tcs = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
                         Aparelho.MostrarDialogo(new Dialogo
@@ -73,9 +73,9 @@ namespace Plugin.Permissions
                             Botoes = { "Permitir", "Negar" },
                             Responder = r => tcs.SetResult(r)
                         });
-                        respostas[p] = await tcs.Task == "Permitir" ? PermissionStatus.Granted : PermissionStatus.Denied;
+                        respostas[p.ToString()] = (await tcs.Task == "Permitir" ? PermissionStatus.Granted : PermissionStatus.Denied).ToString();
                     }
-                    resultado[p] = respostas[p];
+                    resultado[p] = Enum.Parse<PermissionStatus>(respostas[p.ToString()]);
                 }
                 return resultado;
             }

@@ -1,0 +1,21 @@
+#!/usr/bin/env bash
+# Builds the app, starts the stand-in server on 127.0.0.1, points the app's settings at it and
+# runs the phone stand-in in the foreground (type its commands on standard input; README lists
+# them). The server stops when the phone exits.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+porta="${PORTA_SERVIDOR:-5080}"
+url="http://127.0.0.1:$porta"
+dotnet build Atendimento.sln -nologo -v q
+dotnet stubs/Servidor/bin/Debug/net10.0/Servidor.dll "$url" > "${SAIDA_SERVIDOR:-/tmp/servidor-atendimento.log}" 2>&1 &
+servidor=$!
+trap 'kill $servidor 2>/dev/null || true' EXIT
+for _ in $(seq 1 100); do
+  (exec 3<>"/dev/tcp/127.0.0.1/$porta") 2>/dev/null && break
+  sleep 0.2
+done
+echo "servidor em $url (saída em ${SAIDA_SERVIDOR:-/tmp/servidor-atendimento.log})"
+export ATENDIMENTO_API_URL="$url"
+export ATENDIMENTO_MAPS_URL="$url/maps/api"
+export ATENDIMENTO_FACEBOOK_URL="$url/facebook"
+dotnet stubs/Dispositivo/bin/Debug/net10.0/Dispositivo.dll

@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using Dispositivo;
+using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Mobile.Tests
+{
+    /// <summary>
+    /// The stand-in server on a free 127.0.0.1 port and one phone with the app, pointed at it.
+    /// The app and the phone are one per process, so every test runs in this one collection.
+    /// </summary>
+    public class Ambiente : IDisposable
+    {
+        public readonly string Url;
+        public readonly WebApplication Servidor;
+        public readonly Telefone Telefone;
+        public readonly StringWriter SaidaServidor = new StringWriter();
+
+        public Ambiente()
+        {
+            var escuta = new TcpListener(IPAddress.Loopback, 0);
+            escuta.Start();
+            var porta = ((IPEndPoint)escuta.LocalEndpoint).Port;
+            escuta.Stop();
+            Url = "http://127.0.0.1:" + porta;
+
+            Environment.SetEnvironmentVariable("ATENDIMENTO_API_URL", Url);
+            Environment.SetEnvironmentVariable("ATENDIMENTO_MAPS_URL", Url + "/maps/api");
+
+            Console.SetOut(TextWriter.Synchronized(SaidaServidor));
+            Servidor = global::Servidor.Program.Construir(Url);
+            Servidor.StartAsync().GetAwaiter().GetResult();
+            Telefone = Telefone.Ligar(Path.Combine(Path.GetTempPath(), "telefone-testes-" + porta));
+        }
+
+        /// <summary>A new account made through the server's own Post, as the back end's admin would.</summary>
+        public JObject CriarUsuario(string email, string senha, bool verificado)
+        {
+            using var http = new HttpClient { BaseAddress = new Uri(Url) };
+            var token = JObject.Parse(http.PostAsync("/token", new FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["username"] = "teste", ["password"] = "teste", ["grant_type"] = "password"
+            })).Result.Content.ReadAsStringAsync().Result)["access_token"].ToString();
+            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("bearer", token);
+            var corpo = new JObject { ["Email"] = email, ["Senha"] = senha, ["Nome"] = "Pessoa " + email, ["DDD"] = "11", ["Telefone"] = "9" + Math.Abs(email.GetHashCode() % 100000000).ToString("00000000"), ["IdSexo"] = 1, ["IdCidade"] = 3550308 };
+            var usuario = JObject.Parse(http.PostAsync("/Api/Usuario/Post", new StringContent(corpo.ToString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+            if (verificado) http.GetAsync("/Api/Usuario/Verificado?id=" + usuario["Id"]).Wait();
+            return usuario;
+        }
+
+        /// <summary>The app started anew on a phone with no saved data; the location prompt answered.</summary>
+        public Telefone Novo()
+        {
+            // A new install: no user kept by the app in memory either.
+            Stubs.Aparelho.Invocar(() => { if (Xamarin.Forms.Application.Current != null) Configuracoes.Usuario = null; return 0; });
+            Telefone.Reiniciar(apagarDados: true);
+            Telefone.Esperar("Permitir");
+            Telefone.Comando("responder Permitir");
+            return Telefone;
+        }
+
+        /// <summary>Signed in as the given user from the login page.</summary>
+        public Telefone Entrar(string email, string senha)
+        {
+            var t = Novo();
+            t.Esperar("Acessar");
+            t.Comando("escrever 1 " + email);
+            t.Comando("escrever 2 " + senha);
+            t.Comando("tocar 3");
+            return t;
+        }
+
+        public void Dispose()
+        {
+            Servidor.StopAsync().Wait();
+        }
+    }
+
+    [CollectionDefinition("app")]
+    public class ColecaoApp : ICollectionFixture<Ambiente> { }
+}
