@@ -77,6 +77,24 @@ namespace Mobile.Tests
             return t;
         }
 
+        /// <summary>The number the screen shows before the first numbered line that holds the text.</summary>
+        public int Numero(string texto)
+        {
+            foreach (var linha in Telefone.Tela().Split('\n'))
+            {
+                var m = System.Text.RegularExpressions.Regex.Match(linha, @"\[(\d+)\]");
+                if (m.Success && linha.Contains(texto)) return int.Parse(m.Groups[1].Value);
+            }
+            throw new InvalidOperationException($"nada numerado com '{texto}' na tela:\n{Telefone.Tela()}");
+        }
+
+        /// <summary>Runs a command on the numbered element that holds the text: "tocar", "Acessar".</summary>
+        public void Em(string comando, string texto, string argumento = null)
+        {
+            var erro = Telefone.Comando($"{comando} {Numero(texto)}{(argumento == null ? "" : " " + argumento)}");
+            Assert.Null(erro);
+        }
+
         public void Dispose()
         {
             Servidor.StopAsync().Wait();
