@@ -17,5 +17,5 @@ done
 echo "servidor em $url (saída em ${SAIDA_SERVIDOR:-/tmp/servidor-atendimento.log})"
 export ATENDIMENTO_API_URL="$url"
 export ATENDIMENTO_MAPS_URL="$url/maps/api"
-export ATENDIMENTO_FACEBOOK_URL="$url/facebook"
+export ATENDIMENTO_HOST_INTERNET=localhost
 dotnet stubs/Dispositivo/bin/Debug/net10.0/Dispositivo.dll

@@ -306,7 +306,10 @@ namespace Dispositivo
                         md.IsPresented = !md.IsPresented;
                         return null;
                     case "responder": return Aparelho.ResponderDialogo(Resto(1)) ? null : "não há pergunta aberta";
-                    case "gps": Aparelho.NovoGps(Num(1), Num(2), partes.Length > 3 ? (float)(double.Parse(Resto(3), CultureInfo.InvariantCulture) / 3.6) : 0f); return null;
+                    case "gps":
+                        var g = comando.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                        Aparelho.NovoGps(g[0], g[1], g.Length > 2 ? (float)(g[2] / 3.6) : 0f);
+                        return null;
                     case "acelerometro":
                         var v = comando.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
                         Aparelho.NovoAcelerometro(v);

@@ -314,6 +314,8 @@ namespace Servidor
                 var a = await Json.Ler<Atendimento.Model.Atendimento>(req);
                 lock (s.Trava)
                 {
+                    if (a != null && a.Paciente == null)
+                        a.Paciente = (Paciente)s.Pacientes.FirstOrDefault(p => p.Id == a.IdPaciente) ?? (Paciente)UsuarioPorId(s, a.IdPaciente);
                     if (a == null || a.Lat == null || a.Lng == null || a.IdCidade == null || string.IsNullOrWhiteSpace(a.QueixaPrimaria) || a.Paciente == null)
                         return Results.BadRequest();
 

@@ -33,6 +33,7 @@ namespace Mobile.Tests
 
             Environment.SetEnvironmentVariable("ATENDIMENTO_API_URL", Url);
             Environment.SetEnvironmentVariable("ATENDIMENTO_MAPS_URL", Url + "/maps/api");
+            Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", "localhost");
 
             Console.SetOut(TextWriter.Synchronized(SaidaServidor));
             Servidor = global::Servidor.Program.Construir(Url);
@@ -93,6 +94,13 @@ namespace Mobile.Tests
         {
             var erro = Telefone.Comando($"{comando} {Numero(texto)}{(argumento == null ? "" : " " + argumento)}");
             Assert.Null(erro);
+        }
+
+        /// <summary>Waits for the server to print the text on its output.</summary>
+        public void EsperarServidor(string texto)
+        {
+            for (int i = 0; i < 100 && !SaidaServidor.ToString().Contains(texto); i++) System.Threading.Thread.Sleep(100);
+            Assert.Contains(texto, SaidaServidor.ToString());
         }
 
         public void Dispose()

@@ -16,7 +16,9 @@ namespace Mobile.Tests
         {
             a.CriarUsuario("pedido@exemplo.com", "senha123", verificado: true);
             var t = a.Entrar("pedido@exemplo.com", "senha123");
+            t.Esperar("Monitoramento");
             t.Comando("gps -23.5649 -46.6519");
+            a.Em("tocar", "(imagem position)");
             t.Esperar("Avenida Paulista, 1000");
             a.Em("tocar", "(imagem icone_dados_paciente)");
             a.Em("tocar", "Pessoa pedido@exemplo.com", null);

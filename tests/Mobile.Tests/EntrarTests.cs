@@ -36,7 +36,7 @@ namespace Mobile.Tests
             Assert.Contains("(mapa", tela);
             t.Comando("menu");
             Assert.Contains("Hospitais Próximos", t.Esperar("Meus Dados"));
-            Assert.Contains(" 1.0 Android", a.SaidaServidor.ToString());
+            a.EsperarServidor(" 1.0 Android");
 
             // Quit and start again: the saved user goes straight home.
             t.Reiniciar(apagarDados: false);

@@ -16,6 +16,11 @@ namespace Atendimento.Model.Auxiliares
         /// </summary>
         public static readonly string APIUrlHttp = Constantes.APIUrl.Replace("https", "http");
 
+        /// <summary>
+        /// Host whose name lookup tells the monitoring service that the internet is reachable.
+        /// </summary>
+        public static string HostTesteInternet => Environment.GetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET") ?? "www.google.com";
+
         public const string APIGMapsKey = "YOUR_GOOGLE_MAPS_API_KEY";
         public static readonly string APIGMapsApiURL = Environment.GetEnvironmentVariable("ATENDIMENTO_MAPS_URL") ?? "https://maps.googleapis.com/maps/api";
 

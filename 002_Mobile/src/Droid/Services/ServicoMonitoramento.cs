@@ -201,14 +201,14 @@ namespace Mobile.Droid.Services
         }
 
         /// <summary>
-        /// Only tests that a DNS lookup for a public host succeeds; any exception counts as
-        /// offline. The lookup blocks the calling thread.
+        /// Only tests that a DNS lookup for a public host (Constantes.HostTesteInternet) succeeds;
+        /// any exception counts as offline. The lookup blocks the calling thread.
         /// </summary>
         public bool IsInternetAvailable()
         {
             try
             {
-                Dns.GetHostEntry("www.google.com");
+                Dns.GetHostEntry(Atendimento.Model.Auxiliares.Constantes.HostTesteInternet);
                 return true;
             }
             catch (Exception)
