@@ -1,0 +1,33 @@
+using Xunit;
+
+namespace Mobile.Tests
+{
+    /// <summary>Create an account and edit my data.</summary>
+    [Collection("app")]
+    public class CadastroTests
+    {
+        readonly Ambiente a;
+        public CadastroTests(Ambiente ambiente) { a = ambiente; }
+
+        [Fact]
+        public void CriarContaPreencheOEnderecoPeloCepEVaiParaAConfirmacao()
+        {
+            var t = a.Novo();
+            t.Esperar("Acessar");
+            a.Em("tocar", "Criar Conta");
+            t.Esperar("Dados obrigatórios");
+            a.Em("escrever", "Nome:", "Carlos Lima");
+            a.Em("escrever", "Senha:", "abc12345");
+            a.Em("escrever", "Confirmar Senha:", "abc12345");
+            a.Em("escrever", "Email:", "carlos@exemplo.com");
+            a.Em("escrever", "DDD:", "11");
+            a.Em("escrever", "Telefone:", "955554444");
+            a.Em("escolher", "(escolha) Sexo", "MASCULINO");
+            a.Em("escrever", "CEP:", "01310100");
+            t.Esperar("Endereço: Avenida Paulista");
+            a.Em("tocar", "(botão) Salvar");
+            t.Esperar("Confirmar telefone");
+            Assert.NotNull(Stubs.Aparelho.Invocar(() => Mobile.SAL.apiUsuario.GetUsuarioPorEmail("carlos@exemplo.com")).Result);
+        }
+    }
+}
