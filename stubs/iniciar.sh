@@ -18,4 +18,7 @@ echo "servidor em $url (saída em ${SAIDA_SERVIDOR:-/tmp/servidor-atendimento.lo
 export ATENDIMENTO_API_URL="$url"
 export ATENDIMENTO_MAPS_URL="$url/maps/api"
 export ATENDIMENTO_HOST_INTERNET=localhost
+export ATENDIMENTO_FACEBOOK_DIALOG_URL="$url/facebook/dialog/oauth"
+export ATENDIMENTO_FACEBOOK_GRAPH_URL="$url/facebook"
+export ATENDIMENTO_FACEBOOK_SMS_URL="$url/facebook/sms"
 dotnet stubs/Dispositivo/bin/Debug/net10.0/Dispositivo.dll

@@ -16,7 +16,7 @@ namespace Mobile.SAL
         {
             
             // The token travels in the query string of the request.
-            var requestUrl = "https://graph.facebook.com/v2.10/me/?fields=name,email,friends,religion,location,gender,birthday&access_token=" +
+            var requestUrl = Constantes.FacebookGraphUrl + "/me/?fields=name,email,friends,religion,location,gender,birthday&access_token=" +
                 accessToken;
 
             // A new HttpClient is created on every call.

@@ -492,7 +492,7 @@ namespace Servidor
             {
                 var token = Guid.NewGuid().ToString("N");
                 lock (s.Trava) s.TokensFacebook[token] = (string)conta["Id"];
-                return Results.Redirect(redirect_uri + "#access_token=" + token + "&expires_in=5183999");
+                return Results.Redirect(redirect_uri + "?#access_token=" + token + "&expires_in=5183999");
             });
 
             app.MapGet("/facebook/me", (string access_token) =>

@@ -34,6 +34,9 @@ namespace Mobile.Tests
             Environment.SetEnvironmentVariable("ATENDIMENTO_API_URL", Url);
             Environment.SetEnvironmentVariable("ATENDIMENTO_MAPS_URL", Url + "/maps/api");
             Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", "localhost");
+            Environment.SetEnvironmentVariable("ATENDIMENTO_FACEBOOK_DIALOG_URL", Url + "/facebook/dialog/oauth");
+            Environment.SetEnvironmentVariable("ATENDIMENTO_FACEBOOK_GRAPH_URL", Url + "/facebook");
+            Environment.SetEnvironmentVariable("ATENDIMENTO_FACEBOOK_SMS_URL", Url + "/facebook/sms");
 
             Console.SetOut(TextWriter.Synchronized(SaidaServidor));
             Servidor = global::Servidor.Program.Construir(Url);

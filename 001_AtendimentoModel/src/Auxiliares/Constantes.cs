@@ -21,6 +21,10 @@ namespace Atendimento.Model.Auxiliares
         /// </summary>
         public static string HostTesteInternet => Environment.GetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET") ?? "www.google.com";
 
+        public static readonly string FacebookDialogUrl = Environment.GetEnvironmentVariable("ATENDIMENTO_FACEBOOK_DIALOG_URL") ?? "https://www.facebook.com/dialog/oauth";
+        public static readonly string FacebookGraphUrl = Environment.GetEnvironmentVariable("ATENDIMENTO_FACEBOOK_GRAPH_URL") ?? "https://graph.facebook.com/v2.10";
+        public static readonly string FacebookSmsUrl = Environment.GetEnvironmentVariable("ATENDIMENTO_FACEBOOK_SMS_URL") ?? "https://www.accountkit.com/v1.0/basic/dialog/sms_login/";
+
         public const string APIGMapsKey = "YOUR_GOOGLE_MAPS_API_KEY";
         public static readonly string APIGMapsApiURL = Environment.GetEnvironmentVariable("ATENDIMENTO_MAPS_URL") ?? "https://maps.googleapis.com/maps/api";
 

@@ -27,10 +27,9 @@ namespace Mobile.Pages
                 Title = "Login Facebook";
                 BackgroundColor = Color.White;
                 // With response_type=token, Facebook returns the token in the redirect URL, which
-                // WebViewOnNavigating reads. The redirect is forced to https by rewriting the
-                // "http:" part of the API URL.
-                var url = "https://www.facebook.com/dialog/oauth?scope=email&client_id="
-                    + Configuracoes.FacebookClientId + "&display=popup&response_type=token&redirect_uri=" + Configuracoes.APIUrl.Replace("http:", "https:") + "/Static/login_facebook.html";
+                // WebViewOnNavigating reads, on the API URL as it is, which is what it strips.
+                var url = Atendimento.Model.Auxiliares.Constantes.FacebookDialogUrl + "?scope=email&client_id="
+                    + Configuracoes.FacebookClientId + "&display=popup&response_type=token&redirect_uri=" + Configuracoes.APIUrl + "/Static/login_facebook.html";
                 var webView = new WebView
                 {
                     Source = url,

@@ -26,7 +26,7 @@ namespace Mobile.Pages
 
                 var state = GenerateRandomString();
                 expectedState = state;
-                var url = @"https://www.accountkit.com/v1.0/basic/dialog/sms_login/?app_id=" + Configuracoes.FacebookClientId + "&debug=true&state=" + state + "&country_code=55&redirect=" + Configuracoes.APIUrl.Replace("http:", "https:") + "/static/login_facebook.html";
+                var url = Atendimento.Model.Auxiliares.Constantes.FacebookSmsUrl + "?app_id=" + Configuracoes.FacebookClientId + "&debug=true&state=" + state + "&country_code=55&redirect=" + Configuracoes.APIUrl + "/Static/login_facebook.html";
 
                 var wv = new Xamarin.Forms.WebView { Source = url, HeightRequest = 1 };
                 wv.Navigating += WebViewOnNavigating;
