@@ -40,6 +40,12 @@ namespace Dispositivo
             {
                 foreach (var servico in Sistema.Servicos.Keys.ToList()) new Android.Content.Context().StopService(new Android.Content.Intent(null, servico));
                 foreach (var atividade in Sistema.Atividades.ToList()) atividade.Finish();
+                return 0;
+            });
+            // What the closed app still had under way (a save of its settings, an answer) ends first.
+            Thread.Sleep(300);
+            Aparelho.Invocar(() =>
+            {
                 Aparelho.Limpar();
                 if (apagarDados && Directory.Exists(Aparelho.Armazenamento)) Directory.Delete(Aparelho.Armazenamento, true);
                 if (apagarDados) Aparelho.Permissoes.Clear();
