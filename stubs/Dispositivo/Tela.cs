@@ -91,7 +91,7 @@ namespace Dispositivo
                 exportados = new Dictionary<Type, Type>();
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                     foreach (var a in asm.GetCustomAttributesData().Where(a => a.AttributeType == typeof(ExportRendererAttribute)))
-                        exportados[(Type)a.ConstructorArguments[1].Value] = (Type)a.ConstructorArguments[0].Value;
+                        exportados[(Type)a.ConstructorArguments[0].Value] = (Type)a.ConstructorArguments[1].Value;
             }
             if (renderizadores.TryGetValue(elemento, out var r)) return r;
             for (var tipo = elemento.GetType(); tipo != null && tipo != typeof(View) && tipo != typeof(Cell); tipo = tipo.BaseType)

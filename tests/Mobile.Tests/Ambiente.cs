@@ -96,7 +96,7 @@ namespace Mobile.Tests
         public void Em(string comando, string texto, string argumento = null)
         {
             var erro = Telefone.Comando($"{comando} {Numero(texto)}{(argumento == null ? "" : " " + argumento)}");
-            Assert.Null(erro);
+            if (erro != null) Assert.Fail(erro + ":\n" + Telefone.Tela());
         }
 
         /// <summary>Waits for the server to print the text on its output.</summary>

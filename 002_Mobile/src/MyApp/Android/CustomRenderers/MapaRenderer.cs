@@ -9,6 +9,7 @@ using Xamarin.Forms.Maps;
 using Android.Support.V4.Content;
 using Mobile.Controls;
 
+[assembly: ExportRenderer(typeof(Mapa), typeof(MyApp.Android.CustomRenderers.MapaRenderer))]
 namespace MyApp.Android.CustomRenderers
 {
     /// <summary>
