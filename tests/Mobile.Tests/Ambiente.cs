@@ -99,6 +99,25 @@ namespace Mobile.Tests
             if (erro != null) Assert.Fail(erro + ":\n" + Telefone.Tela());
         }
 
+        /// <summary>Signed in as a new verified user, a request made from the map for the user.</summary>
+        public Telefone ComAtendimento(string email, string queixa)
+        {
+            CriarUsuario(email, "senha123", verificado: true);
+            var t = Entrar(email, "senha123");
+            t.Esperar("Monitoramento");
+            t.Comando("gps -23.5649 -46.6519");
+            Em("tocar", "(imagem position)");
+            t.Esperar("Avenida Paulista, 1000");
+            Em("tocar", "(imagem icone_dados_paciente)");
+            Em("tocar", "Pessoa " + email);
+            Em("tocar", "Solicitar atendimento");
+            t.Esperar("Confirmar Solicitação");
+            Em("escrever", "Queixa Primaria", queixa);
+            Em("tocar", "Confirmar Solicitação");
+            t.Esperar("Solicitação aberta com sucesso!");
+            return t;
+        }
+
         /// <summary>Waits for the server to print the text on its output.</summary>
         public void EsperarServidor(string texto)
         {
