@@ -16,7 +16,7 @@ namespace Mobile.Tests
             t.Comando("responder Cancel");
             t.Comando("menu");
             a.Em("tocar", "Atendimentos");
-            t.Esperar("Pessoa lista@exemplo.com");
+            Assert.Contains("Pessoa lista@exemplo.com — ABERTO - ", t.Esperar("Pessoa lista@exemplo.com"));
             a.Em("tocar", "Pessoa lista@exemplo.com");
             var tela = t.Esperar("febre alta");
             Assert.Contains("ABERTO", tela);

@@ -34,7 +34,11 @@ namespace Mobile.DataTemplates
         public AtendimentoCellDataTemplate()
         {
             SetBinding(TextProperty, new Binding("Paciente.Nome"));
-            SetBinding(DetailProperty, new Binding("DtAberturaAtendimento", stringFormat: "{0:dd/MM/yyyy HH:mm}"));
+            SetBinding(DetailProperty, new MultiBinding
+            {
+                Bindings = { new Binding("IdAtendimentoStatus"), new Binding("DtAberturaAtendimento") },
+                StringFormat = "{0} - {1:dd/MM/yyyy HH:mm}"
+            });
         }
     }
 
