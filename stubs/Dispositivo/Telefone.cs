@@ -82,8 +82,15 @@ namespace Dispositivo
                 tela = Aparelho.Invocar(() => Dispositivo.Tela.Montar()).ToString();
                 if (tela.Contains(texto))
                 {
-                    Tela();
-                    return tela;
+                    // The screen is taken once it holds the text and has stopped changing.
+                    Thread.Sleep(200);
+                    var depois = Aparelho.Invocar(() => Dispositivo.Tela.Montar()).ToString();
+                    if (depois == tela && !tela.Contains("[carregando]"))
+                    {
+                        Tela();
+                        return tela;
+                    }
+                    continue;
                 }
                 Thread.Sleep(100);
             }

@@ -92,6 +92,19 @@ namespace Mobile.Tests
             throw new InvalidOperationException($"nada numerado com '{texto}' na tela:\n{Telefone.Tela()}");
         }
 
+        /// <summary>The number of the first numbered line after the line that holds the label.</summary>
+        public int Depois(string rotulo)
+        {
+            var linhas = Telefone.Tela().Split('\n');
+            var i = System.Array.FindIndex(linhas, l => l.Contains(rotulo));
+            for (i++; i > 0 && i < linhas.Length; i++)
+            {
+                var m = System.Text.RegularExpressions.Regex.Match(linhas[i], @"\[(\d+)\]");
+                if (m.Success) return int.Parse(m.Groups[1].Value);
+            }
+            throw new InvalidOperationException($"nada numerado depois de '{rotulo}'");
+        }
+
         /// <summary>Runs a command on the numbered element that holds the text: "tocar", "Acessar".</summary>
         public void Em(string comando, string texto, string argumento = null)
         {
