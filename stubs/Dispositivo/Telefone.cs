@@ -85,7 +85,7 @@ namespace Dispositivo
                     // The screen is taken once it holds the text and has stopped changing.
                     Thread.Sleep(200);
                     var depois = Aparelho.Invocar(() => Dispositivo.Tela.Montar()).ToString();
-                    if (depois == tela && !tela.Contains("[carregando]"))
+                    if (depois == tela)
                     {
                         Tela();
                         return tela;

@@ -10,7 +10,7 @@ namespace Mobile.Tests
         public CadastroTests(Ambiente ambiente) { a = ambiente; }
 
         [Fact]
-        public void CriarContaPreencheOEnderecoPeloCepEVaiParaAConfirmacao()
+        public void CriarContaPreencheOEnderecoPeloCepEEntra()
         {
             var t = a.Novo();
             t.Esperar("Acessar");
@@ -26,8 +26,12 @@ namespace Mobile.Tests
             a.Em("escrever", "CEP:", "01310100");
             t.Esperar("Endereço: Avenida Paulista");
             a.Em("tocar", "(botão) Salvar");
-            t.Esperar("Confirmar telefone");
-            Assert.NotNull(Stubs.Aparelho.Invocar(() => Mobile.SAL.apiUsuario.GetUsuarioPorEmail("carlos@exemplo.com")).Result);
+            // A new account goes on as a sign-in does: the phone check, then home.
+            t.Esperar("Monitoramento");
+            var usuario = Stubs.Aparelho.Invocar(() => Mobile.SAL.apiUsuario.GetUsuarioPorEmail("carlos@exemplo.com")).Result;
+            Assert.Equal("Carlos Lima", usuario.Nome);
+            Assert.Equal("01310100", usuario.CEP);
+            Assert.True(usuario.FlVerificado);
         }
     }
 }

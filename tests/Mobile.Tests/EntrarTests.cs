@@ -44,10 +44,14 @@ namespace Mobile.Tests
         }
 
         [Fact]
-        public void UsuarioNaoVerificadoVaiParaAConfirmacaoDoTelefone()
+        public void UsuarioNaoVerificadoPassaPelaConfirmacaoDoTelefone()
         {
             a.CriarUsuario("novo.sms@exemplo.com", "senha123", verificado: false);
-            a.Entrar("novo.sms@exemplo.com", "senha123").Esperar("Confirmar telefone");
+            var t = a.Entrar("novo.sms@exemplo.com", "senha123");
+            // The SMS page's web view goes to the SMS stand-in, which confirms at once and goes
+            // back with the page's state: the user is verified and goes home.
+            t.Esperar("Monitoramento");
+            Assert.True(Aparelho.Invocar(() => apiUsuario.GetUsuarioPorEmail("novo.sms@exemplo.com")).Result.FlVerificado);
         }
 
         [Fact]
