@@ -12,14 +12,7 @@ namespace Mobile.Tests
         [Fact]
         public void ColisaoDetectadaAbreChamado()
         {
-            a.CriarUsuario("colisao@exemplo.com", "senha123", verificado: true);
-            var t = a.Entrar("colisao@exemplo.com", "senha123");
-            t.Esperar("Monitoramento");
-            t.Comando("gps -23.5649 -46.6519 40");
-            a.Em("tocar", "(imagem position)");
-            t.Esperar("Avenida Paulista, 1000");
-            a.Em("tocar", "(barra) OFF");
-            t.Esperar("[notificacao] 192 Online: Estamos cuidando de você.");
+            var t = Monitorando("colisao@exemplo.com");
             Assert.Contains("(barra) ON", t.Tela());
             a.EsperarServidor("1.0 Android - Start Monitoramento");
 
@@ -32,6 +25,66 @@ namespace Mobile.Tests
 
             a.Em("tocar", "(barra) ON");
             Assert.DoesNotContain("[notificacao]", t.Esperar("(barra) OFF"));
+        }
+    
+        /// <summary>Signed in with a fix in coverage and the monitoring switched on.</summary>
+        Dispositivo.Telefone Monitorando(string email)
+        {
+            a.CriarUsuario(email, "senha123", verificado: true);
+            var t = a.Entrar(email, "senha123");
+            t.Esperar("Monitoramento");
+            t.Comando("gps -23.5649 -46.6519");
+            a.Em("tocar", "(imagem position)");
+            t.Esperar("Avenida Paulista, 1000");
+            if (t.Tela().Contains("(barra) ON")) a.Em("tocar", "(barra) ON");
+            a.Em("tocar", "(barra) OFF");
+            t.Esperar("[notificacao] 192 Online: Estamos cuidando de você.");
+            return t;
+        }
+
+        [Fact]
+        public void AcimaDe25gAbreOChamadoUrgenteSemPerguntarELiga192()
+        {
+            var t = Monitorando("forte@exemplo.com");
+            t.Comando("acelerometro 150 150 150");
+            t.Esperar("[chamada] tel:192");
+            a.EsperarServidor("*URGENTE* CHAMADO ABERTO AUTOMATICAMENTE DEVIDO UMA FORTE COLISÃO.(25G+)");
+            Assert.DoesNotContain("deseja abrir um chamado?", t.Tela());
+        }
+
+        [Fact]
+        public void AbaixoDe5gNadaEComOAppPausadoPerguntaNoutraAtividade()
+        {
+            var t = Monitorando("pausado@exemplo.com");
+            t.Comando("acelerometro 0 0 9.8");
+            Assert.DoesNotContain("[dialogo]", t.Esperar("(barra) ON"));
+
+            t.Comando("pausar");
+            t.Comando("acelerometro 0 0 78.5");
+            t.Esperar("Monitoramento: Foi detectado uma possivel colisão, deseja abrir um chamado? {Sim | Não}");
+            t.Comando("responder Sim");
+            t.Esperar("Solicitação aberta com sucesso!");
+            a.EsperarServidor("CHAMADO ABERTO AUTOMATICAMENTE DEVIDO UMA POSSÍVEL COLISÃO.");
+            t.Comando("retomar");
+        }
+
+        [Fact]
+        public void SemInternetPerguntaSeLigaParaOSamu()
+        {
+            var t = Monitorando("offline@exemplo.com");
+            // The probe host does not resolve: the service takes the phone as offline.
+            System.Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", "rede-desligada.invalid");
+            try
+            {
+                t.Comando("acelerometro 0 0 78.5");
+                t.Esperar("Não foi possível conectar com a internet, deseja ligar para o SAMU?");
+                t.Comando("responder Ligar SAMU");
+                t.Esperar("[chamada] tel:192");
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", "localhost");
+            }
         }
     }
 }
