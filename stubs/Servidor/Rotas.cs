@@ -65,11 +65,11 @@ namespace Servidor
         static Usuario UsuarioPorId(Estado s, Guid id) => s.Usuarios.FirstOrDefault(u => u.Id == id);
         static Usuario UsuarioPorEmail(Estado s, string email) => s.Usuarios.FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase));
 
-        /// <summary>A user as the app reads it: with its city, without its password.</summary>
+        /// <summary>A user as the app reads it: with its city, its password blank.</summary>
         static Usuario Publico(Estado s, Usuario u)
         {
             var copia = Newtonsoft.Json.JsonConvert.DeserializeObject<Usuario>(Newtonsoft.Json.JsonConvert.SerializeObject(u));
-            copia.Senha = null;
+            copia.Senha = "";
             copia.Cidade = s.ComEstado(s.Cidades.FirstOrDefault(c => c.Id == u.IdCidade));
             return copia;
         }

@@ -33,5 +33,66 @@ namespace Mobile.Tests
             Assert.Equal("01310100", usuario.CEP);
             Assert.True(usuario.FlVerificado);
         }
+    
+        [Fact]
+        public void MeusDadosGuardaOTelefoneEAlterarSenha()
+        {
+            a.CriarUsuario("dados@exemplo.com", "senha123", verificado: true);
+            var t = a.Entrar("dados@exemplo.com", "senha123");
+            t.Esperar("Monitoramento");
+            t.Comando("menu");
+            a.Em("tocar", "Meus Dados");
+            t.Esperar("Nome: Pessoa dados@exemplo.com");
+            a.Em("escrever", "Telefone:", "933332222");
+            a.Em("tocar", "(botão) Salvar");
+            t.Esperar("Cadastro atualizado com sucesso!");
+
+            t.Reiniciar(apagarDados: false);
+            t.Esperar("Monitoramento");
+            t.Comando("menu");
+            a.Em("tocar", "Meus Dados");
+            t.Esperar("Telefone: 933332222");
+
+            a.Em("tocar", "Toque para alterar sua senha");
+            t.Esperar("Informe sua senha antiga");
+            a.Em("escrever", "Senha atual:", "senha123");
+            a.Em("escrever", "Nova senha:", "abc");
+            a.Em("escrever", "Confirmar senha:", "abc");
+            a.Em("tocar", "(botão) Alterar senha");
+            t.Esperar("A senha deve possuir pelo menos 6 caracteres.");
+            a.Em("escrever", "Nova senha:", "nova1234");
+            a.Em("escrever", "Confirmar senha:", "nova1234");
+            a.Em("tocar", "(botão) Alterar senha");
+            t.Esperar("Senha alterada com sucesso!");
+
+            a.Entrar("dados@exemplo.com", "nova1234").Esperar("Monitoramento");
+        }
+
+        [Fact]
+        public void EsqueceuASenhaComCodigoDoEmail()
+        {
+            a.CriarUsuario("esqueci@exemplo.com", "senha123", verificado: true);
+            var t = a.Novo();
+            t.Esperar("Acessar");
+            a.Em("tocar", "esqueceu a senha?");
+            t.Esperar("Enviar email");
+            a.Em("escrever", "E-mail:", "esqueci@exemplo.com");
+            a.Em("tocar", "Enviar email");
+            a.EsperarServidor("recuperação de senha para esqueci@exemplo.com");
+            var codigo = System.Text.RegularExpressions.Regex.Match(a.SaidaServidor.ToString(), @"esqueci@exemplo.com: código (\d{4})").Groups[1].Value;
+            t.Esperar("Confirmar código");
+
+            var errado = codigo == "1234" ? "4321" : "1234";
+            a.Em("escrever", "Código:", errado);
+            a.Em("tocar", "Confirmar código");
+            t.Esperar("Código inválido");
+            a.Em("escrever", "Código:", codigo);
+            a.Em("tocar", "Confirmar código");
+            t.Esperar("Informe sua nova senha e confirme.");
+            a.Em("escrever", "Nova senha:", "trocada99");
+            a.Em("escrever", "Confirmar senha:", "trocada99");
+            a.Em("tocar", "(botão) Alterar senha");
+            t.Esperar("Monitoramento");
+        }
     }
 }

@@ -157,8 +157,8 @@ namespace Mobile.Pages
         /// </summary>
         private async void BtnAlterarSenha_Clicked(object sender, EventArgs e)
         {
-            // Throws if NovaSenha is null; that exception is not inside the try below.
-            if (model.NovaSenha.Length < 6)
+            // A new password not typed counts as too short.
+            if ((model.NovaSenha?.Length ?? 0) < 6)
             {
                 UserDialogs.Instance.ShowError("A senha deve possuir pelo menos 6 caracteres.", 2000);
                 ((Button)sender).IsEnabled = true;
