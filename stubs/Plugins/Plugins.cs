@@ -1,7 +1,7 @@
 // Stand-ins for Plugin.Connectivity, Plugin.Permissions, Plugin.Geolocator and Plugin.DeviceInfo
 // (not served here): connectivity is the phone stand-in's network state; permission prompts are
 // asked on its screen and remembered; the geolocator gives its last and current GPS fix (a wait
-// with no fix times out); device info gives the Android version.
+// with no fix times out with none); device info gives the Android version.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -124,7 +124,7 @@ namespace Plugin.Geolocator
                 var limite = DateTime.UtcNow + (timeout ?? TimeSpan.FromSeconds(30));
                 while (Fixo() == null)
                 {
-                    if (DateTime.UtcNow > limite) throw new TaskCanceledException("Timeout");
+                    if (DateTime.UtcNow > limite) return null;
                     await Task.Delay(100);
                 }
                 return Fixo();

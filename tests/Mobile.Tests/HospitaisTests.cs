@@ -34,5 +34,15 @@ namespace Mobile.Tests
             a.Em("puxar", "(lista)");
             t.Esperar("[2] Hospital Municipal Campinas");
         }
+    
+        [Fact]
+        public void SemPosicaoAvisaQueFalhouObterALocalizacao()
+        {
+            var t = a.Entrar("maria@exemplo.com", "segredo1");
+            t.Esperar("Monitoramento");
+            t.Comando("menu");
+            a.Em("tocar", "Hospitais Próximos");
+            t.Esperar("Falha ao obter localização! tente novamente!", 30);
+        }
     }
 }

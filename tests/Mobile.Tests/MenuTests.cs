@@ -25,6 +25,8 @@ namespace Mobile.Tests
             t.Comando("menu");
             a.Em("tocar", "Informações");
             t.Esperar("Quando ligar 192");
+            a.Em("puxar", "(lista)");
+            t.Esperar("Quando ligar 192");
             a.Em("tocar", "Quando ligar 192");
             t.Esperar("Ligue 192 em caso de urgência");
             t.Comando("menu");
