@@ -23,6 +23,10 @@ namespace Mobile.Tests
             a.Em("escrever", "DDD:", "11");
             a.Em("escrever", "Telefone:", "955554444");
             a.Em("escolher", "(escolha) Sexo", "MASCULINO");
+            t.Comando($"escrever {a.Depois("Data Nascimento:")} 12041985");
+            Assert.Contains("] : 12/04/1985", t.Tela());
+            a.Em("escrever", "DDD:", "119");
+            Assert.Contains("DDD: 11", t.Tela());
             a.Em("escrever", "CEP:", "01310100");
             t.Esperar("Endereço: Avenida Paulista");
             a.Em("tocar", "(botão) Salvar");
@@ -32,6 +36,7 @@ namespace Mobile.Tests
             Assert.Equal("Carlos Lima", usuario.Nome);
             Assert.Equal("01310100", usuario.CEP);
             Assert.True(usuario.FlVerificado);
+            Assert.Equal(new System.DateTime(1985, 4, 12), usuario.DataNascimento.Value.Date);
         }
     
         [Fact]

@@ -4,12 +4,10 @@ using Xamarin.Forms;
 namespace Mobile.Behaviors
 {
     /// <summary>
-    /// Cuts the entry's text to MaxLength characters as it is typed.
+    /// Reworks an entry's text each time it changes.
     /// </summary>
-    public class EntryLengthValidatorBehavior : Behavior<Entry>
+    public abstract class EntryTextBehavior : Behavior<Entry>
     {
-        public int MaxLength { get; set; }
-
         protected override void OnAttachedTo(Entry bindable)
         {
             base.OnAttachedTo(bindable);
@@ -25,40 +23,37 @@ namespace Mobile.Behaviors
         void OnEntryTextChanged(object sender, TextChangedEventArgs e)
         {
             var entry = (Entry)sender;
-            if (entry.Text != null && entry.Text.Length > MaxLength)
-                entry.Text = entry.Text.Substring(0, MaxLength);
+            var texto = Ajustar(entry.Text ?? "");
+            if (texto != (entry.Text ?? ""))
+                entry.Text = texto;
         }
+
+        protected abstract string Ajustar(string texto);
+    }
+
+    /// <summary>
+    /// Cuts the entry's text to MaxLength characters as it is typed.
+    /// </summary>
+    public class EntryLengthValidatorBehavior : EntryTextBehavior
+    {
+        public int MaxLength { get; set; }
+
+        protected override string Ajustar(string texto) => texto.Length > MaxLength ? texto.Substring(0, MaxLength) : texto;
     }
 
     /// <summary>
     /// Formats the digits typed into a date entry as dd/MM/yyyy.
     /// </summary>
-    public class DateFormatterBehavior : Behavior<Entry>
+    public class DateFormatterBehavior : EntryTextBehavior
     {
-        protected override void OnAttachedTo(Entry bindable)
+        protected override string Ajustar(string texto)
         {
-            base.OnAttachedTo(bindable);
-            bindable.TextChanged += OnEntryTextChanged;
-        }
-
-        protected override void OnDetachingFrom(Entry bindable)
-        {
-            base.OnDetachingFrom(bindable);
-            bindable.TextChanged -= OnEntryTextChanged;
-        }
-
-        void OnEntryTextChanged(object sender, TextChangedEventArgs e)
-        {
-            var entry = (Entry)sender;
-            var digitos = new string((entry.Text ?? "").Where(char.IsDigit).Take(8).ToArray());
-            var texto = digitos;
+            var digitos = new string(texto.Where(char.IsDigit).Take(8).ToArray());
             if (digitos.Length > 4)
-                texto = digitos.Substring(0, 2) + "/" + digitos.Substring(2, 2) + "/" + digitos.Substring(4);
-            else if (digitos.Length > 2)
-                texto = digitos.Substring(0, 2) + "/" + digitos.Substring(2);
-
-            if (texto != entry.Text)
-                entry.Text = texto;
+                return digitos.Substring(0, 2) + "/" + digitos.Substring(2, 2) + "/" + digitos.Substring(4);
+            if (digitos.Length > 2)
+                return digitos.Substring(0, 2) + "/" + digitos.Substring(2);
+            return digitos;
         }
     }
 }
