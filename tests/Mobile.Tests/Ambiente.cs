@@ -124,7 +124,9 @@ namespace Mobile.Tests
             Em("tocar", "(imagem icone_dados_paciente)");
             Em("tocar", "Pessoa " + email);
             Em("tocar", "Solicitar atendimento");
-            t.Esperar("Confirmar Solicitação");
+            var confirmacao = t.Esperar("Confirmar Solicitação");
+            Assert.Contains("Pessoa " + email, confirmacao);
+            Assert.Contains("Avenida Paulista, 1000 - Bela Vista, São Paulo - SP", confirmacao);
             Em("escrever", "Queixa Primaria", queixa);
             Em("tocar", "Confirmar Solicitação");
             t.Esperar("Solicitação aberta com sucesso!");
