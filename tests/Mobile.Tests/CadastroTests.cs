@@ -37,6 +37,22 @@ namespace Mobile.Tests
             Assert.Equal("01310100", usuario.CEP);
             Assert.True(usuario.FlVerificado);
             Assert.Equal(new System.DateTime(1985, 4, 12), usuario.DataNascimento.Value.Date);
+
+            // A second account in the same run, after signing out.
+            t.Comando("menu");
+            a.Em("tocar", "Sair");
+            t.Esperar("Acessar");
+            a.Em("tocar", "Criar Conta");
+            t.Esperar("Dados obrigatórios");
+            a.Em("escrever", "Nome:", "Beatriz Lima");
+            a.Em("escrever", "Senha:", "xyz98765");
+            a.Em("escrever", "Confirmar Senha:", "xyz98765");
+            a.Em("escrever", "Email:", "beatriz@exemplo.com");
+            a.Em("escrever", "DDD:", "11");
+            a.Em("escrever", "Telefone:", "944443333");
+            a.Em("tocar", "(botão) Salvar");
+            t.Esperar("Monitoramento");
+            Assert.Equal("Beatriz Lima", Stubs.Aparelho.Invocar(() => Mobile.SAL.apiUsuario.GetUsuarioPorEmail("beatriz@exemplo.com")).Result.Nome);
         }
     
         [Fact]

@@ -35,6 +35,8 @@ namespace Mobile.Tests
             t.Comando("menu");
             a.Em("tocar", "Sair");
             t.Esperar("Acessar");
+            // Signed out, the side menu is gone with the home page.
+            Assert.Equal("esta tela não tem menu", t.Comando("menu"));
             t.Reiniciar(apagarDados: false);
             t.Esperar("Acessar");
         }

@@ -42,6 +42,13 @@ namespace Mobile.Pages
                 return;
             }
 
+            // Signing out leaves the menu: the login page becomes the app's page, as at the start.
+            if (displayPage is LoginPage)
+            {
+                Application.Current.MainPage = new NavigationPage(displayPage);
+                return;
+            }
+
             await ((MasterDetailPage)Application.Current.MainPage).Detail.Navigation.PushAsync(displayPage);
 
 
