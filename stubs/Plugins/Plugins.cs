@@ -4,6 +4,7 @@
 // with no fix times out with none); device info gives the Android version.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
@@ -51,7 +52,19 @@ namespace Plugin.Permissions
 
         class PermissoesDoAparelho : IPermissions
         {
-            static Dictionary<string, string> respostas => Aparelho.Permissoes;
+            static string Arquivo => System.IO.Path.Combine(Aparelho.Armazenamento ?? System.IO.Path.GetTempPath(), "permissoes");
+
+            /// <summary>The answers, kept in the phone's storage as Android keeps them.</summary>
+            static Dictionary<string, string> respostas
+            {
+                get
+                {
+                    if (Aparelho.Permissoes.Count == 0 && System.IO.File.Exists(Arquivo))
+                        foreach (var linha in System.IO.File.ReadAllLines(Arquivo))
+                            Aparelho.Permissoes[linha.Split('=')[0]] = linha.Split('=')[1];
+                    return Aparelho.Permissoes;
+                }
+            }
 
             public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission) =>
                 Task.FromResult(respostas.TryGetValue(permission.ToString(), out var s) ? Enum.Parse<PermissionStatus>(s) : PermissionStatus.Unknown);
@@ -74,6 +87,7 @@ namespace Plugin.Permissions
                             Responder = r => tcs.SetResult(r)
                         });
                         respostas[p.ToString()] = (await tcs.Task == "Permitir" ? PermissionStatus.Granted : PermissionStatus.Denied).ToString();
+                        System.IO.File.WriteAllLines(Arquivo, respostas.Select(r => r.Key + "=" + r.Value));
                     }
                     resultado[p] = Enum.Parse<PermissionStatus>(respostas[p.ToString()]);
                 }
