@@ -321,7 +321,7 @@ namespace Dispositivo
                         if (nativo == null) return "não há mapa na tela";
                         nativo.Clicar(Num(1), Num(2), partes[0] == "mapa-longo");
                         return null;
-                    case "rede": Aparelho.RedeLigada = partes.Length > 1 && partes[1] == "on"; return null;
+                    case "rede": Rede(partes.Length > 1 && partes[1] == "on"); return null;
                     case "pausar": foreach (var a in Sistema.Atividades.ToList()) a.Pausar(); return null;
                     case "retomar": foreach (var a in Sistema.Atividades.ToList()) a.Retomar(); return null;
                     default: return "comando desconhecido: " + partes[0];
@@ -349,6 +349,20 @@ namespace Dispositivo
                     return null;
                 default: return "não se pode tocar nisto";
             }
+        }
+
+        static string hostInternet;
+
+        /// <summary>
+        /// Switches the phone's network. While it is off no name resolves either: the app's
+        /// internet probe host (ATENDIMENTO_HOST_INTERNET) points at a name that never resolves.
+        /// </summary>
+        static void Rede(bool ligada)
+        {
+            if (ligada == Aparelho.RedeLigada) return;
+            Aparelho.RedeLigada = ligada;
+            if (!ligada) hostInternet = Environment.GetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET");
+            Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", ligada ? hostInternet : "rede-desligada.invalid");
         }
 
         static string Voltar()

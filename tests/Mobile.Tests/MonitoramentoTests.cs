@@ -72,8 +72,7 @@ namespace Mobile.Tests
         public void SemInternetPerguntaSeLigaParaOSamu()
         {
             var t = Monitorando("offline@exemplo.com");
-            // The probe host does not resolve: the service takes the phone as offline.
-            System.Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", "rede-desligada.invalid");
+            t.Comando("rede off");
             try
             {
                 t.Comando("acelerometro 0 0 78.5");
@@ -83,7 +82,7 @@ namespace Mobile.Tests
             }
             finally
             {
-                System.Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", "localhost");
+                t.Comando("rede on");
             }
         }
     }
