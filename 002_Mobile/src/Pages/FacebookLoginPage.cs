@@ -27,7 +27,8 @@ namespace Mobile.Pages
                 Title = "Login Facebook";
                 BackgroundColor = Color.White;
                 // With response_type=token, Facebook returns the token in the redirect URL, which
-                // WebViewOnNavigating reads, on the API URL as it is, which is what it strips.
+                // WebViewOnNavigating reads. The redirect is on the API URL as it is, the prefix
+                // that WebViewOnNavigating strips.
                 var url = Atendimento.Model.Auxiliares.Constantes.FacebookDialogUrl + "?scope=email&client_id="
                     + Configuracoes.FacebookClientId + "&display=popup&response_type=token&redirect_uri=" + Configuracoes.APIUrl + "/Static/login_facebook.html";
                 var webView = new WebView
