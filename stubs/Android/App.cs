@@ -22,10 +22,7 @@ namespace Android.App
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
-        public LaunchMode LaunchMode { get; set; }
     }
-
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class ServiceAttribute : Attribute
@@ -236,7 +233,7 @@ namespace Android.Content
     public class ComponentName { }
 
     [Flags]
-    public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864, SingleTop = 536870912 }
+    public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864 }
 
     public class Intent
     {

@@ -23,6 +23,7 @@ namespace Dispositivo
         readonly List<string> linhas = new List<string>();
         readonly List<object> itens = new List<object>();
         readonly List<Page> visiveis = new List<Page>();
+        readonly List<Xamarin.Forms.Maps.Map> itensMapa = new List<Xamarin.Forms.Maps.Map>();
         static readonly ConditionalWeakTable<object, object> renderizadores = new ConditionalWeakTable<object, object>();
         static readonly ConditionalWeakTable<WebView, string> carregadas = new ConditionalWeakTable<WebView, string>();
         static List<Page> aparecendo = new List<Page>();
@@ -40,7 +41,6 @@ namespace Dispositivo
         }
 
         public override string ToString() => string.Join(Environment.NewLine, linhas);
-        public IReadOnlyList<object> Itens => itens;
 
         int Numerar(object item)
         {
@@ -316,7 +316,7 @@ namespace Dispositivo
                         return null;
                     case "mapa":
                     case "mapa-longo":
-                        var mapa = visiveisMapas.LastOrDefault();
+                        var mapa = itensMapa.LastOrDefault();
                         var nativo = mapa == null ? null : MapaNativo(mapa);
                         if (nativo == null) return "não há mapa na tela";
                         nativo.Clicar(Num(1), Num(2), partes[0] == "mapa-longo");
@@ -333,8 +333,6 @@ namespace Dispositivo
             }
         }
 
-        IEnumerable<Xamarin.Forms.Maps.Map> visiveisMapas => itensMapa;
-        readonly List<Xamarin.Forms.Maps.Map> itensMapa = new List<Xamarin.Forms.Maps.Map>();
 
         static string Tocar(object item)
         {

@@ -34,12 +34,8 @@ namespace Xamarin.Forms.Maps
 
     public class Map : View
     {
-        public Map() { }
-        public Map(MapSpan region) { VisibleRegion = region; }
-
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
         public MapSpan VisibleRegion { get; private set; }
-        public bool IsShowingUser { get; set; }
 
         public void MoveToRegion(MapSpan mapSpan) => VisibleRegion = mapSpan;
     }
