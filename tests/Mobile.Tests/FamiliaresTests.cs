@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Mobile.Tests
@@ -76,7 +77,20 @@ namespace Mobile.Tests
             Assert.Contains("tipo sanguíneo?: O+", tela);
             Assert.Contains(": Saúde Total", tela);
             Assert.Contains("Qual?: Losartana", tela);
-            t.Comando("voltar");
+
+            // The plan switched off: its texts are cleared before the record is sent.
+            t.Comando("tocar " + a.Depois("Possui plano de saúde?"));
+            a.Em("tocar", "(botão) Salvar");
+            t.Esperar("Lucas Filho");
+            var ficha = Stubs.Aparelho.Invocar(async () =>
+            {
+                var usuario = await Mobile.SAL.apiUsuario.GetUsuarioPorEmail("familia@exemplo.com");
+                var filho = (await Mobile.SAL.apiPaciente.GetPacientes(usuario.Id)).Single(p => p.Nome == "Lucas Filho");
+                return await Mobile.SAL.apiPaciente.GetFichaMedica(filho.Id);
+            }).Result;
+            Assert.False(ficha.FlPossuiPlanoSaude);
+            Assert.Null(ficha.NmPlano);
+            Assert.Equal("Losartana", ficha.NmMedicamento);
 
             // Deactivate: the member leaves the list.
             t.Esperar("Desativar Paciente");

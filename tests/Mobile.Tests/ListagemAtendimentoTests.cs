@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Mobile.Tests
@@ -28,6 +29,25 @@ namespace Mobile.Tests
             t.Esperar("CANCELADO");
             a.Em("tocar", "Reenviar Atendimento");
             t.Esperar("Solicitação aberta com sucesso!");
+            t.Comando("responder Cancel");
+
+            // Cancelled elsewhere meanwhile: the cancel page tells it was already cancelled.
+            t.Comando("menu");
+            a.Em("tocar", "Atendimentos");
+            t.Esperar("— ABERTO");
+            a.Em("tocar", "— ABERTO");
+            t.Esperar("Cancelar Atendimento");
+            a.Em("tocar", "Cancelar Atendimento");
+            t.Esperar("Descreva o motivo");
+            Stubs.Aparelho.Invocar(async () =>
+            {
+                var usuario = await Mobile.SAL.apiUsuario.GetUsuarioPorEmail("lista@exemplo.com");
+                var aberto = (await Mobile.SAL.apiAtendimento.GetAtendimentos(usuario.Id)).First(x => x.IdAtendimentoStatus == Atendimento.Model.Enum.Enuns.EnumAtendimentoStatus.ABERTO);
+                return await Mobile.SAL.apiAtendimento.Cancelar(new Atendimento.Model.Cancelamento { IdAtendimento = aberto.Id, DsMotivo = "pela central" });
+            }).Wait();
+            t.Comando("escrever 1 de novo");
+            a.Em("tocar", "Salvar");
+            t.Esperar("Este atendimento já foi cancelado.");
         }
     }
 }
