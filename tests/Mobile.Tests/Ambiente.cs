@@ -53,7 +53,7 @@ namespace Mobile.Tests
                 ["username"] = "teste", ["password"] = "teste", ["grant_type"] = "password"
             })).Result.Content.ReadAsStringAsync().Result)["access_token"].ToString();
             http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("bearer", token);
-            var corpo = new JObject { ["Email"] = email, ["Senha"] = senha, ["Nome"] = "Pessoa " + email, ["DDD"] = "11", ["Telefone"] = "9" + Math.Abs(email.GetHashCode() % 100000000).ToString("00000000"), ["IdSexo"] = 1, ["IdCidade"] = 3550308 };
+            var corpo = new JObject { ["Email"] = email, ["Senha"] = senha, ["Nome"] = "Pessoa " + email, ["DDD"] = "11", ["Telefone"] = "9" + Math.Abs(email.GetHashCode() % 100000000).ToString("00000000"), ["IdSexo"] = 1, ["IdCidade"] = 3550308, ["DataNascimento"] = "2000-01-01T00:00:00+00:00" };
             var usuario = JObject.Parse(http.PostAsync("/Api/Usuario/Post", new StringContent(corpo.ToString(), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
             if (verificado) http.GetAsync("/Api/Usuario/Verificado?id=" + usuario["Id"]).Wait();
             return usuario;
@@ -126,6 +126,8 @@ namespace Mobile.Tests
             Em("tocar", "Solicitar atendimento");
             var confirmacao = t.Esperar("Confirmar Solicitação");
             Assert.Contains("Pessoa " + email, confirmacao);
+            // The user's age comes from the birth date.
+            Assert.Contains($"{DateTime.Today.Year - 2000} ANOS", confirmacao);
             Assert.Contains("Avenida Paulista, 1000 - Bela Vista, São Paulo - SP", confirmacao);
             Em("escrever", "Queixa Primaria", queixa);
             Em("tocar", "Confirmar Solicitação");
