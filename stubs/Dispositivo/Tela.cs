@@ -353,14 +353,15 @@ namespace Dispositivo
 
         /// <summary>
         /// Switches the phone's network. While it is off no name resolves either: the app's
-        /// internet probe host (ATENDIMENTO_HOST_INTERNET) points at a name that never resolves.
+        /// internet probe host (ATENDIMENTO_HOST_INTERNET) becomes a name longer than DNS allows,
+        /// which fails at once without asking any resolver.
         /// </summary>
         static void Rede(bool ligada)
         {
             if (ligada == Aparelho.RedeLigada) return;
             Aparelho.RedeLigada = ligada;
             if (!ligada) hostInternet = Environment.GetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET");
-            Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", ligada ? hostInternet : "rede-desligada.invalid");
+            Environment.SetEnvironmentVariable("ATENDIMENTO_HOST_INTERNET", ligada ? hostInternet : string.Concat(Enumerable.Repeat("rede-desligada.", 20)));
         }
 
         static string Voltar()
