@@ -272,7 +272,7 @@ namespace Dispositivo
             if (partes.Length == 0) return null;
             object Item(int i) => int.TryParse(partes[i], out var n) && n >= 1 && n <= itens.Count ? itens[n - 1] : throw new ArgumentException("número inválido");
             string Resto(int de) => string.Join(" ", comando.Trim().Split(' ', de + 1, StringSplitOptions.RemoveEmptyEntries).Skip(de));
-            double Num(int i) => double.Parse(partes[i], CultureInfo.InvariantCulture);
+            double[] Numeros() => comando.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
             try
             {
                 switch (partes[0])
@@ -307,19 +307,19 @@ namespace Dispositivo
                         return null;
                     case "responder": return Aparelho.ResponderDialogo(Resto(1)) ? null : "não há pergunta aberta";
                     case "gps":
-                        var g = comando.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                        var g = Numeros();
                         Aparelho.NovoGps(g[0], g[1], g.Length > 2 ? (float)(g[2] / 3.6) : 0f);
                         return null;
                     case "acelerometro":
-                        var v = comando.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-                        Aparelho.NovoAcelerometro(v);
+                        Aparelho.NovoAcelerometro(Numeros().Select(x => (float)x).ToArray());
                         return null;
                     case "mapa":
                     case "mapa-longo":
                         var mapa = itensMapa.LastOrDefault();
                         var nativo = mapa == null ? null : MapaNativo(mapa);
                         if (nativo == null) return "não há mapa na tela";
-                        nativo.Clicar(Num(1), Num(2), partes[0] == "mapa-longo");
+                        var ponto = Numeros();
+                        nativo.Clicar(ponto[0], ponto[1], partes[0] == "mapa-longo");
                         return null;
                     case "rede": Rede(partes.Length > 1 && partes[1] == "on"); return null;
                     case "pausar": foreach (var a in Sistema.Atividades.ToList()) a.Pausar(); return null;
