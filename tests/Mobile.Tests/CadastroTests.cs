@@ -35,6 +35,8 @@ namespace Mobile.Tests
             var usuario = Stubs.Aparelho.Invocar(() => Mobile.SAL.apiUsuario.GetUsuarioPorEmail("carlos@exemplo.com")).Result;
             Assert.Equal("Carlos Lima", usuario.Nome);
             Assert.Equal("01310100", usuario.CEP);
+            // The city the postcode chose on the first state picked.
+            Assert.Equal(3550308, usuario.IdCidade);
             Assert.True(usuario.FlVerificado);
             Assert.Equal(new System.DateTime(1985, 4, 12), usuario.DataNascimento.Value.Date);
 
@@ -103,6 +105,10 @@ namespace Mobile.Tests
             var codigo = System.Text.RegularExpressions.Regex.Match(a.SaidaServidor.ToString(), @"esqueci@exemplo.com: código (\d{4})").Groups[1].Value;
             t.Esperar("Confirmar código");
 
+            // A code too short, then a wrong one, then the right one: each try asks with the e-mail.
+            a.Em("escrever", "Código:", codigo.Substring(0, 3));
+            a.Em("tocar", "Confirmar código");
+            t.Esperar("Código inválido");
             var errado = codigo == "1234" ? "4321" : "1234";
             a.Em("escrever", "Código:", errado);
             a.Em("tocar", "Confirmar código");

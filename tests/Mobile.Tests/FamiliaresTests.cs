@@ -32,8 +32,8 @@ namespace Mobile.Tests
             a.Em("escrever", "CEP:", "01001000");
             t.Esperar("Endereço: Praça da Sé");
             a.Em("escolher", "(escolha) Estado", "SP");
-            t.Esperar("SAO PAULO");
-            a.Em("escolher", "(escolha) Cidade", "SAO PAULO");
+            t.Esperar("SÃO PAULO");
+            a.Em("escolher", "(escolha) Cidade", "SÃO PAULO");
             a.Em("escolher", "Tipo Idade", "Ano(s)");
             a.Em("escrever", "] : 0", "8");
             a.Em("tocar", "(botão) Salvar");

@@ -513,11 +513,11 @@ namespace Mobile.Pages
                     pickerCidade.Items.Add(star.NmCidade);
                 }
                 pickerCidade.Title = "Cidade";
-                pickerCidade.SetBinding(Picker.SelectedItemProperty, ("Cidade"));
                 // This handler is attached again on every state change, so after several state
                 // picks one city selection runs PickerCidade_SelectedIndexChanged several times;
                 // each run writes the same idCidade, so repeats only cost time.
                 pickerCidade.SelectedIndexChanged += PickerCidade_SelectedIndexChanged;
+                pickerCidade.SetBinding(Picker.SelectedItemProperty, ("Cidade"));
                 if (_model.Cidade != null)
                 {
                     // The stored city is pushed into the picker only when the model has no Id yet;

@@ -110,9 +110,6 @@ namespace Mobile.Pages
             {
                 UserDialogs.Instance.ShowError("Preencha o código", 2000);
                 ((Button)sender).IsEnabled = true;
-                // Email is cleared on each local validation failure, so a later server check gets
-                // a null email unless it is set again.
-                model.Email = null;
                 return;
             }
 
@@ -121,7 +118,6 @@ namespace Mobile.Pages
             {
                 UserDialogs.Instance.ShowError("Código inválido", 2000);
                 ((Button)sender).IsEnabled = true;
-                model.Email = null;
                 return;
             }
 
