@@ -1,11 +1,16 @@
 #!/usr/bin/env bash
 # Builds the app, starts the stand-in server on 127.0.0.1, points the app's settings at it and
 # runs the phone stand-in in the foreground (type its commands on standard input; README lists
-# them). The server stops when the phone exits.
+# them). The server stops when the phone exits. The phone's storage and the server's data are
+# kept in one folder (DADOS_ATENDIMENTO); removing it starts both afresh.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 porta="${PORTA_SERVIDOR:-5080}"
 url="http://127.0.0.1:$porta"
+dados="${DADOS_ATENDIMENTO:-$HOME/.local/share/atendimento}"
+export TELEFONE_ARMAZENAMENTO="${TELEFONE_ARMAZENAMENTO:-$dados/telefone}"
+export SERVIDOR_DADOS="${SERVIDOR_DADOS:-$dados/servidor.json}"
+mkdir -p "$(dirname "$SERVIDOR_DADOS")"
 dotnet build Atendimento.sln -nologo -v q
 dotnet stubs/Servidor/bin/Debug/net10.0/Servidor.dll "$url" > "${SAIDA_SERVIDOR:-/tmp/servidor-atendimento.log}" 2>&1 &
 servidor=$!

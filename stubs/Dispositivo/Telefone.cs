@@ -68,6 +68,8 @@ namespace Dispositivo
         /// <summary>Runs one command on the screen last shown; answers what went wrong, or null.</summary>
         public string Comando(string comando)
         {
+            // The app closed and opened again; storage, permissions and network stay as they are.
+            if (comando.Trim() == "reiniciar") { Reiniciar(apagarDados: false); return null; }
             if (ultima == null) Tela();
             return Aparelho.Invocar(() => ultima.Executar(comando));
         }

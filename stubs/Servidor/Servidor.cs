@@ -1,5 +1,5 @@
-// Stand-in for the three servers the app talks to, on 127.0.0.1, state in memory, seeded from
-// dados.json beside it: the app's back end (/token and /Api/...), the maps web service
+// Stand-in for the three servers the app talks to, on 127.0.0.1, seeded from dados.json beside
+// it, its state kept in the file SERVIDOR_DADOS names (in memory when unset): the app's back end (/token and /Api/...), the maps web service
 // (/maps/api/...) and Facebook's sign-in (a plain sign-in stand-in: /facebook/...).
 using System;
 using System.Collections.Generic;
@@ -25,29 +25,30 @@ namespace Servidor
         public static void Main(string[] args)
         {
             var url = args.FirstOrDefault() ?? Environment.GetEnvironmentVariable("SERVIDOR_URL") ?? "http://127.0.0.1:5080";
-            var app = Construir(url);
+            var app = Construir(url, Environment.GetEnvironmentVariable("SERVIDOR_DADOS"));
             Console.WriteLine("Servidor em " + url);
             app.Run();
         }
 
-        /// <summary>The server, listening on url once started.</summary>
-        public static WebApplication Construir(string url)
+        /// <summary>The server, listening on url once started; its data kept in arquivo when given.</summary>
+        public static WebApplication Construir(string url, string arquivo = null)
         {
             var builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls(url);
             var app = builder.Build();
-            var estado = new Estado(Path.Combine(AppContext.BaseDirectory, "dados.json"));
+            var estado = new Estado(Path.Combine(AppContext.BaseDirectory, "dados.json"), arquivo);
+            app.Use(async (ctx, next) => { await next(); estado.Gravar(); });
             Rotas.Mapear(app, estado);
             return app;
         }
     }
 
-    /// <summary>The servers' data, in memory.</summary>
+    /// <summary>The servers' data, in memory and, when a file is named, in that file.</summary>
     public class Estado
     {
-        public readonly object Trava = new object();
-        public readonly JObject Dados;
+        [JsonIgnore] public readonly object Trava = new object();
+        [JsonIgnore] public readonly JObject Dados;
         public readonly HashSet<string> Tokens = new HashSet<string>();
         public readonly List<Usuario> Usuarios = new List<Usuario>();
         public readonly Dictionary<Guid, string> Senhas = new Dictionary<Guid, string>();
@@ -59,14 +60,16 @@ namespace Servidor
         public readonly List<string> Logs = new List<string>();
         public readonly Dictionary<string, string> TokensFacebook = new Dictionary<string, string>();
         public readonly Dictionary<string, List<JObject>> PaginasLugares = new Dictionary<string, List<JObject>>();
-        public readonly List<Estado_> Estados;
-        public readonly List<Cidade> Cidades;
+        [JsonIgnore] public readonly List<Estado_> Estados;
+        [JsonIgnore] public readonly List<Cidade> Cidades;
+        readonly string arquivo;
+        string gravado;
 
         public class Estado_ { public int Id; public string UF; public string NmEstado; }
 
-        public Estado(string arquivo)
+        public Estado(string semente, string arquivo)
         {
-            Dados = JObject.Parse(File.ReadAllText(arquivo));
+            Dados = JObject.Parse(File.ReadAllText(semente));
             Estados = Dados["estados"].ToObject<List<Estado_>>();
             Cidades = Dados["cidades"].Select(c => new Cidade
             {
@@ -75,6 +78,13 @@ namespace Servidor
                 NmCidade = (string)c["NmCidade"],
                 IdCliente = (int?)c["IdCliente"],
             }).ToList();
+            this.arquivo = arquivo;
+            if (arquivo != null && File.Exists(arquivo))
+            {
+                gravado = File.ReadAllText(arquivo);
+                JsonConvert.PopulateObject(gravado, this);
+                return;
+            }
             foreach (JObject u in Dados["usuarios"])
             {
                 var usuario = u.ToObject<Usuario>();
@@ -82,6 +92,19 @@ namespace Servidor
                 usuario.Ativo = true;
                 Usuarios.Add(usuario);
                 Senhas[usuario.Id] = usuario.Senha;
+            }
+        }
+
+        /// <summary>Writes the data to the file when it changed since it was read or last written.</summary>
+        public void Gravar()
+        {
+            if (arquivo == null) return;
+            lock (Trava)
+            {
+                var texto = JsonConvert.SerializeObject(this);
+                if (texto == gravado) return;
+                File.WriteAllText(arquivo, texto);
+                gravado = texto;
             }
         }
 

@@ -19,7 +19,8 @@ namespace Mobile.Tests
     public class Ambiente : IDisposable
     {
         public readonly string Url;
-        public readonly WebApplication Servidor;
+        public WebApplication Servidor;
+        readonly string dadosServidor = Path.Combine(Directory.CreateTempSubdirectory("servidor-testes-").FullName, "dados.json");
         public readonly Telefone Telefone;
         public readonly StringWriter SaidaServidor = new StringWriter();
 
@@ -39,9 +40,16 @@ namespace Mobile.Tests
             Environment.SetEnvironmentVariable("ATENDIMENTO_FACEBOOK_SMS_URL", Url + "/facebook/sms");
 
             Console.SetOut(TextWriter.Synchronized(SaidaServidor));
-            Servidor = global::Servidor.Program.Construir(Url);
-            Servidor.StartAsync().GetAwaiter().GetResult();
+            ReiniciarServidor();
             Telefone = Telefone.Ligar(Path.Combine(Path.GetTempPath(), "telefone-testes-" + porta));
+        }
+
+        /// <summary>The server stopped, if it runs, and started again on the data it kept.</summary>
+        public void ReiniciarServidor()
+        {
+            Servidor?.StopAsync().Wait();
+            Servidor = global::Servidor.Program.Construir(Url, dadosServidor);
+            Servidor.StartAsync().GetAwaiter().GetResult();
         }
 
         /// <summary>A new account made through the server's own Post, as the back end's admin would.</summary>
@@ -145,6 +153,7 @@ namespace Mobile.Tests
         public void Dispose()
         {
             Servidor.StopAsync().Wait();
+            Directory.Delete(Path.GetDirectoryName(dadosServidor), true);
         }
     }
 

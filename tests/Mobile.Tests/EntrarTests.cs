@@ -38,7 +38,8 @@ namespace Mobile.Tests
             Assert.Contains("Hospitais Próximos", t.Esperar("Meus Dados"));
             a.EsperarServidor(" 1.0 Android");
 
-            // Quit and start again: the saved user goes straight home.
+            // The server and the app started again: the saved user, kept by both, goes straight home.
+            a.ReiniciarServidor();
             t.Reiniciar(apagarDados: false);
             Assert.DoesNotContain("Acessar", t.Esperar("Monitoramento"));
         }
