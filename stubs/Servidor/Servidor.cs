@@ -1,6 +1,7 @@
 // Stand-in for the three servers the app talks to, on 127.0.0.1, seeded from dados.json beside
-// it, its state kept in the file SERVIDOR_DADOS names (in memory when unset): the app's back end (/token and /Api/...), the maps web service
-// (/maps/api/...) and Facebook's sign-in (a plain sign-in stand-in: /facebook/...).
+// it, its state kept in the file SERVIDOR_DADOS names (in memory when unset): the app's back end
+// (/token and /Api/...), the maps web service (/maps/api/...) and Facebook's sign-in (a plain
+// sign-in stand-in: /facebook/...).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
