@@ -41,9 +41,13 @@ namespace Atendimento.Model
             get { return _dataNascimento; }
             set
             {
+                // A new birth date drops the age computed from the old one.
+                if (_dataNascimento != value)
+                {
+                    _idade = 0;
+                    _tipoIdade = EnumTipoIdade.NAO_INFORMADO;
+                }
                 _dataNascimento = value;
-                // Computes age on assignment, but only if no age is cached yet (see
-                // CarregarIdade).
                 CarregarIdade();
             }
 
@@ -95,8 +99,8 @@ namespace Atendimento.Model
 
         /// <summary>
         /// Fills the inherited _idade/_tipoIdade from the birth date. Computes only while they are
-        /// still 0/NAO_INFORMADO, so later birth-date changes keep the old age. A null or default
-        /// birth date resets both.
+        /// still 0/NAO_INFORMADO; a new birth date resets them first. A null or default birth date
+        /// resets both.
         /// </summary>
         protected void CarregarIdade()
         {
@@ -117,18 +121,9 @@ namespace Atendimento.Model
                     }
                     else if (dtRetornoIdade.Month - 1 > 0)
                     {
-                        // Counts the partial month only when the day offset reaches today's day of
-                        // month.
-                        if (dtRetornoIdade.Day >= DateTime.Today.Day)
-                        {
-                            _idade = dtRetornoIdade.Month;
-                            _tipoIdade = EnumTipoIdade.MESES;
-                        }
-                        else
-                        {
-                            _idade = dtRetornoIdade.Month - 1;
-                            _tipoIdade = EnumTipoIdade.MESES;
-                        }
+                        // Whole months elapsed; the days left over are not counted.
+                        _idade = dtRetornoIdade.Month - 1;
+                        _tipoIdade = EnumTipoIdade.MESES;
                     }
                     else
                     {

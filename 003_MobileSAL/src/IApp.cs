@@ -110,7 +110,7 @@ namespace Mobile.SAL
     {
         /// <summary>
         /// Rankby distance returns the nearest places first; GetHospitais then filters them by
-        /// name.
+        /// name unless asked for all.
         /// </summary>
         [Get("/place/nearbysearch/json?location={lat},{lng}&rankby=distance&type=hospital&keyword=hospitais+proximos&key={key}")]
         Task<HospitalGoogleApiRequest> GetHospitaisProximos(string lat, string lng, string key);

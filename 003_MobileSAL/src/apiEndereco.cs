@@ -213,9 +213,8 @@ namespace Mobile.SAL
                         endereco.Lat = resultEndereco.geometry.location.lat;
                         endereco.Lng = resultEndereco.geometry.location.lng;
                         // The CEP lookup only yields a point; a second reverse geocode fills the
-                        // address fields, replacing this object. Blocking on Result can wrap
-                        // failures in AggregateException, which the generic catch rethrows.
-                        endereco =  GetEnderecoLatLng((double)endereco.Lat.Value, (double)endereco.Lng.Value).Result;
+                        // address fields, replacing this object.
+                        endereco = await GetEnderecoLatLng((double)endereco.Lat.Value, (double)endereco.Lng.Value);
                         return endereco;
                     }
                 }

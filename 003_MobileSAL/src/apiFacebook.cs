@@ -19,8 +19,8 @@ namespace Mobile.SAL
             var requestUrl = Constantes.FacebookGraphUrl + "/me/?fields=name,email,friends,religion,location,gender,birthday&access_token=" +
                 accessToken;
 
-            // A new HttpClient is created on every call.
-            var httpClient = new HttpClient();
+            // A new HttpClient is created on every call and disposed when it returns.
+            using var httpClient = new HttpClient();
 
             try
             {

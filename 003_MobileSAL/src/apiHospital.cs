@@ -86,8 +86,9 @@ namespace Mobile.SAL
             if (lon_offset > Math.PI)
                 lon_offset = (2 * Math.PI) - lon_offset;
 
-            // use spherical geometry to find the distance between the two coordinates
-            dist = Math.Acos(Math.Sin(lat2_r) * Math.Sin(lat1_r) + Math.Cos(lat2_r) * Math.Cos(lat1_r) * Math.Cos(lon_offset));
+            // use spherical geometry to find the distance between the two coordinates; rounding
+            // can push the cosine of two very close points just over 1
+            dist = Math.Acos(Math.Min(1, Math.Sin(lat2_r) * Math.Sin(lat1_r) + Math.Cos(lat2_r) * Math.Cos(lat1_r) * Math.Cos(lon_offset)));
 
             // determine the total distance
             return (EARTH_CIRCUMFERENCE * dist) / (2 * Math.PI);

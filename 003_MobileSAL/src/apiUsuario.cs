@@ -133,8 +133,7 @@ namespace Mobile.SAL
         }
 
         /// <summary>
-        /// Null covers both 404 and any non-API failure, so the caller cannot tell wrong
-        /// credentials from a lost connection. Other HTTP errors still propagate.
+        /// Null means 404 (wrong credentials); a lost connection and other HTTP errors propagate.
         /// </summary>
         public async static Task<Usuario> LoginPorEmailSenha(string email, string senha)
         {
@@ -149,7 +148,7 @@ namespace Mobile.SAL
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 

@@ -447,8 +447,9 @@ namespace Servidor
                 return Json.Ok(e == null ? new JObject { ["status"] = "NOT_FOUND" } : new JObject { ["result"] = Resultado(e), ["status"] = "OK" });
             });
 
-            // Places ranked by distance from the location, 20 a page; the page token answers the next page.
-            app.MapGet("/maps/api/place/nearbysearch/json", (string location, string pagetoken) =>
+            // Places of the type (a hospital when the data names none) ranked by distance from the
+            // location, 20 a page; the page token answers the next page.
+            app.MapGet("/maps/api/place/nearbysearch/json", (string location, string type, string pagetoken) =>
             {
                 List<JObject> restantes;
                 lock (s.Trava)
@@ -461,6 +462,7 @@ namespace Servidor
                     {
                         var (lat, lng) = Coordenadas(location);
                         restantes = s.Dados["lugares"]
+                            .Where(l => type == null || ((string)l["Tipo"] ?? "hospital") == type)
                             .OrderBy(l => Distancia(lat, lng, (double)l["Lat"], (double)l["Lng"]))
                             .Select(l => new JObject
                             {
@@ -468,7 +470,7 @@ namespace Servidor
                                 ["vicinity"] = l["Endereco"],
                                 ["icon"] = "hospital",
                                 ["geometry"] = new JObject { ["location"] = new JObject { ["lat"] = l["Lat"], ["lng"] = l["Lng"] } },
-                                ["types"] = new JArray("hospital"),
+                                ["types"] = new JArray((string)l["Tipo"] ?? "hospital"),
                             }).ToList();
                     }
                     var resposta = new JObject { ["html_attributions"] = new JArray(), ["results"] = new JArray(restantes.Take(20)), ["status"] = "OK" };

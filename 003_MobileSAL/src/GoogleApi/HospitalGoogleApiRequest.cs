@@ -17,7 +17,7 @@ namespace Mobile.SAL.GoogleApi
             // Null or empty results give an empty list rather than null.
             if (results?.Count() > 0)
             {
-                // Removo os locais que não possuem o nome hospital, santa casa, pronto socorro, pronto atendimento, upa ou ubs
+                // Removo os locais que não possuem o nome hospital, santa casa, pronto socorro, pronto atendimento, upa ou ubs, a menos que todos sejam pedidos
                 foreach (var google in results)
                 {
                     // Lowercased so the match ignores case; a result with a null name would throw
@@ -25,7 +25,8 @@ namespace Mobile.SAL.GoogleApi
                     string name = google.name.ToLower();
                     // Plain substring match, so "upa" also matches any name containing those
                     // letters, e.g. "Grupa".
-                    if (name.Contains("hospital") ||
+                    if (todos ||
+                        name.Contains("hospital") ||
                         name.Contains("santa casa") ||
                         name.Contains("pronto socorro") ||
                         name.Contains("pronto atendimento") ||
