@@ -69,13 +69,13 @@ namespace Mobile
         }
 
         /// <summary>
-        /// MainPage is taken from StartPage only here. If SetMainPage failed, StartPage keeps its
-        /// earlier value, which is null on a first start.
+        /// MainPage is taken from StartPage only here. If SetMainPage failed, there is no
+        /// StartPage and the no-internet page opens.
         /// </summary>
         protected override void OnStart()
         {
             base.OnStart();
-            Xamarin.Forms.Application.Current.MainPage = StartPage;
+            Xamarin.Forms.Application.Current.MainPage = StartPage ?? new NavigationPage(new NoInternetPage());
         }
 
         /// <summary>
@@ -120,7 +120,7 @@ namespace Mobile
         /// Location permission is checked first. After that: no saved user opens login. A null
         /// reply from the server clears the saved user and opens the no-internet page. An
         /// unverified user opens SMS verification. Anyone else goes home. Any exception shows a
-        /// two-second error and leaves StartPage unchanged.
+        /// two-second error and leaves no StartPage.
         /// </summary>
         public static async Task SetMainPage()
         {
@@ -159,11 +159,13 @@ namespace Mobile
                 catch
                 {
                     UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
+                    StartPage = null;
                 }
             }
             catch (Exception)
             {
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
+                StartPage = null;
             }
         }
     }

@@ -35,6 +35,8 @@ namespace Stubs
         public static readonly List<string> Chamadas = new List<string>();
         public static readonly List<string> Enderecos = new List<string>();
         public static string Carregando;
+        /// <summary>Some app asks the GPS for updates: the phone shows the location icon.</summary>
+        public static bool GpsEmUso;
 
         /// <summary>The user's answers to permission prompts, kept until the app's data is erased.</summary>
         public static readonly Dictionary<string, string> Permissoes = new Dictionary<string, string>();
@@ -117,6 +119,7 @@ namespace Stubs
                                (d.Botoes.Count > 0 ? " {" + string.Join(" | ", d.Botoes) + "}" : ""));
                 foreach (var t in Toasts) linhas.Add("[toast] " + t);
                 foreach (var n in Notificacoes) linhas.Add("[notificacao] " + n.Value);
+                if (GpsEmUso) linhas.Add("[gps em uso]");
                 foreach (var c in Chamadas) linhas.Add("[chamada] " + c);
                 foreach (var e in Enderecos) linhas.Add("[aberto] " + e);
             }

@@ -69,6 +69,15 @@ namespace Android.App
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
+        public void StopSelf() => StopService(new Intent(this, GetType()));
+
+        // As Android does from API 28: an activity started from outside an activity needs a new task.
+        public override void StartActivity(Intent intent)
+        {
+            if (!intent.Flags.HasFlag(ActivityFlags.NewTask))
+                throw new InvalidOperationException("Calling startActivity() from outside of an Activity context requires the FLAG_ACTIVITY_NEW_TASK flag.");
+            base.StartActivity(intent);
+        }
 
         public void StartForeground(int id, Notification notification)
         {

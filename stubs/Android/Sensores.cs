@@ -97,8 +97,17 @@ namespace Android.Locations
             };
         }
 
-        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener) => ouvintes.Add((provider, listener));
-        public void RemoveUpdates(ILocationListener listener) => ouvintes.RemoveAll(o => o.ouvinte == listener);
+        public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
+        {
+            ouvintes.Add((provider, listener));
+            Aparelho.GpsEmUso = true;
+        }
+
+        public void RemoveUpdates(ILocationListener listener)
+        {
+            ouvintes.RemoveAll(o => o.ouvinte == listener);
+            Aparelho.GpsEmUso = ouvintes.Count > 0;
+        }
     }
 }
 

@@ -23,6 +23,8 @@ namespace Mobile.Tests
         readonly string dadosServidor = Path.Combine(Directory.CreateTempSubdirectory("servidor-testes-").FullName, "dados.json");
         public readonly Telefone Telefone;
         public readonly StringWriter SaidaServidor = new StringWriter();
+        /// <summary>Runs before the server's routes while set: a test's own failure of one request.</summary>
+        public Func<Microsoft.AspNetCore.Http.HttpContext, Microsoft.AspNetCore.Http.RequestDelegate, System.Threading.Tasks.Task> Antes;
 
         public Ambiente()
         {
@@ -49,6 +51,7 @@ namespace Mobile.Tests
         {
             Servidor?.StopAsync().Wait();
             Servidor = global::Servidor.Program.Construir(Url, dadosServidor);
+            Servidor.Use((ctx, next) => Antes?.Invoke(ctx, next) ?? next(ctx));
             Servidor.StartAsync().GetAwaiter().GetResult();
         }
 
@@ -123,6 +126,14 @@ namespace Mobile.Tests
         /// <summary>Signed in as a new verified user, a request made from the map for the user.</summary>
         public Telefone ComAtendimento(string email, string queixa)
         {
+            var t = PedirAtendimento(email, queixa);
+            t.Esperar("Solicitação aberta com sucesso!");
+            return t;
+        }
+
+        /// <summary>Signed in as a new verified user, a request for the user confirmed on the map's screens.</summary>
+        public Telefone PedirAtendimento(string email, string queixa)
+        {
             CriarUsuario(email, "senha123", verificado: true);
             var t = Entrar(email, "senha123");
             t.Esperar("Monitoramento");
@@ -139,7 +150,6 @@ namespace Mobile.Tests
             Assert.Contains("Avenida Paulista, 1000 - Bela Vista, São Paulo - SP", confirmacao);
             Em("escrever", "Queixa Primaria", queixa);
             Em("tocar", "Confirmar Solicitação");
-            t.Esperar("Solicitação aberta com sucesso!");
             return t;
         }
 

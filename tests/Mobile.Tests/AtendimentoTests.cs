@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using Microsoft.AspNetCore.Http;
 using Stubs;
 using Xunit;
 
@@ -20,6 +22,39 @@ namespace Mobile.Tests
             Assert.Contains("Discar 192", tela);
             t.Comando("responder Discar 192");
             t.Esperar("[chamada] tel:192");
+        }
+
+        [Fact]
+        public void NumeroVazioNaRespostaOfereceNovaTentativa()
+        {
+            var respondido = false;
+            a.Antes = (ctx, next) =>
+            {
+                if (respondido || ctx.Request.Path != "/Api/Atendimento/Post") return next(ctx);
+                respondido = true;
+                ctx.Response.ContentType = "application/json";
+                return ctx.Response.WriteAsync("{\"IdSSO\":\"\"}");
+            };
+            try
+            {
+                var t = a.PedirAtendimento("sem.numero@exemplo.com", "febre");
+                t.Esperar("Ocorreu um problema no envio do atendimento para o SAMU.");
+                t.Comando("responder Tentar Novamente");
+                Assert.Matches(@"informe o Nº +\d{3} \d{3} \d{3}\.", t.Esperar("Solicitação aberta com sucesso!", 30));
+            }
+            finally
+            {
+                a.Antes = null;
+            }
+        }
+
+        [Fact]
+        public void IdadeEmMesesContaSoOsMesesInteiros()
+        {
+            // 89 days from January 1 is March 31: two whole months and the days of a third.
+            var usuario = new Atendimento.Model.Usuario { DataNascimento = DateTime.Today.AddDays(-89) };
+            Assert.Equal(2, usuario.Idade);
+            Assert.Equal(Atendimento.Model.Enum.Enuns.EnumTipoIdade.MESES, usuario.IdTipoIdade);
         }
     
         [Fact]

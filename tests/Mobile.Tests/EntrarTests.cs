@@ -42,6 +42,20 @@ namespace Mobile.Tests
             a.ReiniciarServidor();
             t.Reiniciar(apagarDados: false);
             Assert.DoesNotContain("Acessar", t.Esperar("Monitoramento"));
+
+            // Started while the back end is down: the no-internet page, whose retry goes home.
+            a.Servidor.StopAsync().Wait();
+            try
+            {
+                t.Reiniciar(apagarDados: false);
+                t.Esperar("Tente novamente!");
+            }
+            finally
+            {
+                a.ReiniciarServidor();
+            }
+            a.Em("tocar", "Tente novamente!");
+            Assert.DoesNotContain("Acessar", t.Esperar("Monitoramento"));
         }
 
         [Fact]

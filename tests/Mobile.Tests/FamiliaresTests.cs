@@ -68,6 +68,11 @@ namespace Mobile.Tests
             t.Comando("tocar " + a.Depois("uso regular de algum medicamento?"));
             t.Esperar("Qual?");
             t.Comando($"escrever {a.Depois("uso regular de algum medicamento?") + 1} Losartana");
+            t.Comando("tocar " + a.Depois("É gestante?"));
+            t.Esperar("Semanas de gravidez");
+            t.Comando($"escrever {a.Depois("Semanas de gravidez")} 12");
+            // Text that is not a whole number keeps the weeks typed before.
+            Assert.Null(t.Comando($"escrever {a.Depois("Semanas de gravidez")} 2.5"));
             a.Em("tocar", "(botão) Salvar");
             t.Esperar("Lucas Filho");
 
@@ -91,6 +96,7 @@ namespace Mobile.Tests
             Assert.False(ficha.FlPossuiPlanoSaude);
             Assert.Null(ficha.NmPlano);
             Assert.Equal("Losartana", ficha.NmMedicamento);
+            Assert.Equal(12, ficha.SemanasGravidez);
 
             // Deactivate: the member leaves the list.
             t.Esperar("Desativar Paciente");

@@ -42,7 +42,7 @@ namespace Mobile.Tests
             t.Esperar("Monitoramento");
             t.Comando("menu");
             a.Em("tocar", "Hospitais Próximos");
-            t.Esperar("Falha ao obter localização! tente novamente!", 30);
+            Assert.DoesNotContain("[carregando]", t.Esperar("Falha ao obter localização! tente novamente!", 30));
         }
     }
 }

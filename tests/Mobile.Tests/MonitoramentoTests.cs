@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Mobile.Tests
@@ -24,7 +25,35 @@ namespace Mobile.Tests
             t.Comando("responder Cancel");
 
             a.Em("tocar", "(barra) ON");
-            Assert.DoesNotContain("[notificacao]", t.Esperar("(barra) OFF"));
+            var desligado = t.Esperar("(barra) OFF");
+            Assert.DoesNotContain("[notificacao]", desligado);
+            Assert.DoesNotContain("[gps em uso]", desligado);
+        }
+
+        [Fact]
+        public void PrimeiroEnvioFalhaEANovaTentativaConfirma()
+        {
+            var t = Monitorando("tentativa@exemplo.com");
+            var falhou = false;
+            a.Antes = (ctx, next) =>
+            {
+                if (falhou || ctx.Request.Path != "/Api/Atendimento/Post") return next(ctx);
+                falhou = true;
+                ctx.Response.StatusCode = 400;
+                return Task.CompletedTask;
+            };
+            try
+            {
+                t.Comando("acelerometro 0 0 78.5");
+                t.Esperar("deseja abrir um chamado?");
+                t.Comando("responder Abrir Chamado");
+                t.Esperar("Solicitação aberta com sucesso!");
+                Assert.True(falhou);
+            }
+            finally
+            {
+                a.Antes = null;
+            }
         }
     
         /// <summary>Signed in with a fix in coverage and the monitoring switched on.</summary>
@@ -38,7 +67,7 @@ namespace Mobile.Tests
             t.Esperar("Avenida Paulista, 1000");
             if (t.Tela().Contains("(barra) ON")) a.Em("tocar", "(barra) ON");
             a.Em("tocar", "(barra) OFF");
-            t.Esperar("[notificacao] 192 Online: Estamos cuidando de você.");
+            Assert.Contains("[gps em uso]", t.Esperar("[notificacao] 192 Online: Estamos cuidando de você."));
             return t;
         }
 
@@ -50,6 +79,21 @@ namespace Mobile.Tests
             t.Esperar("[chamada] tel:192");
             a.EsperarServidor("*URGENTE* CHAMADO ABERTO AUTOMATICAMENTE DEVIDO UMA FORTE COLISÃO.(25G+)");
             Assert.DoesNotContain("deseja abrir um chamado?", t.Tela());
+        }
+
+        [Fact]
+        public void AcimaDe25gSemPosicaoLiga192()
+        {
+            a.CriarUsuario("sem.posicao@exemplo.com", "senha123", verificado: true);
+            var t = a.Entrar("sem.posicao@exemplo.com", "senha123");
+            t.Esperar("Monitoramento");
+            if (t.Tela().Contains("(barra) ON")) a.Em("tocar", "(barra) ON");
+            a.Em("tocar", "(barra) OFF");
+            t.Esperar("[notificacao]");
+            // No GPS fix: the wait for one gives up after ten seconds.
+            t.Comando("acelerometro 150 150 150");
+            t.Esperar("[chamada] tel:192", 30);
+            a.EsperarServidor("Atendimento não concluido(Localização não habilitada)");
         }
 
         [Fact]

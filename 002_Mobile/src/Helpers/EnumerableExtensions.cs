@@ -13,9 +13,6 @@ namespace Mobile.Helpers
         {
             int index = -1;
             var enumerator = self.GetEnumerator();
-            // Reset throws on enumerators that do not support it, such as those produced by
-            // iterator methods.
-            enumerator.Reset();
             int i = 0;
             while (enumerator.MoveNext())
             {

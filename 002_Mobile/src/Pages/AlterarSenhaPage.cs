@@ -22,12 +22,8 @@ namespace Mobile.Pages
         Button BtnAlterarSenha;
         Label LabelAlterarSenha;
 
-        public AlterarSenhaPage() : base()
+        public AlterarSenhaPage() : this(new LoginViewModel())
         {
-            if (ComInternet)
-            {
-                LoadLayout();
-            }
         }
 
         /// <summary>

@@ -456,13 +456,14 @@ namespace Mobile.Pages
                 // The binding to "Cidade" is attached only after the items exist. This lets the
                 // bound value find a matching item in the freshly loaded list.
                 pickerCidade.SetBinding(Picker.SelectedItemProperty, "Cidade");
+                pickerCidade.SelectedIndexChanged -= PickerCidade_SelectedIndexChanged;
                 pickerCidade.SelectedIndexChanged += PickerCidade_SelectedIndexChanged;
 
-                // The stored city name is selected only when Cidade is set and Nome is still null.
+                // The stored city name is selected only when Cidade is set and the patient is new.
                 // It is upper-cased before selecting, so the match against NmCidade items depends
                 // on those names being upper case. If no item matches, the picker keeps no
                 // selection.
-                if (_model.Cidade != null && _model.Nome == null)
+                if (_model.Cidade != null && _model.IdPaciente == default(Guid))
                 {
                     pickerCidade.SetValue(Picker.SelectedItemProperty, _model.Cidade.ToUpper());
                 }

@@ -513,9 +513,9 @@ namespace Mobile.Pages
                     pickerCidade.Items.Add(star.NmCidade);
                 }
                 pickerCidade.Title = "Cidade";
-                // This handler is attached again on every state change, so after several state
-                // picks one city selection runs PickerCidade_SelectedIndexChanged several times;
-                // each run writes the same idCidade, so repeats only cost time.
+                // The handler is detached first, so after several state picks one city selection
+                // still runs PickerCidade_SelectedIndexChanged once.
+                pickerCidade.SelectedIndexChanged -= PickerCidade_SelectedIndexChanged;
                 pickerCidade.SelectedIndexChanged += PickerCidade_SelectedIndexChanged;
                 pickerCidade.SetBinding(Picker.SelectedItemProperty, ("Cidade"));
                 if (_model.Cidade != null)

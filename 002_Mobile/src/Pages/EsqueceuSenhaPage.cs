@@ -120,8 +120,8 @@ namespace Mobile.Pages
 
         private async void BtnEnviarEmail_Clicked(object sender, EventArgs e)
         {
-            // Email stays null until the entry has been typed in; only that case is rejected here.
-            if (model.Email == null)
+            // An e-mail never typed, or typed and cleared, is rejected here.
+            if (string.IsNullOrWhiteSpace(model.Email))
             {
                 UserDialogs.Instance.ShowError("Preencha o e-mail",2000);
                 ((Button)sender).IsEnabled = true;

@@ -105,9 +105,7 @@ namespace Mobile.Pages
 				{
 					if (!string.IsNullOrWhiteSpace(facebookProfile.Email))
 					{
-						// After ConfigureAwait(false), the rest of this method may run off the UI
-						// thread.
-						usuario = await apiUsuario.GetUsuarioPorEmail(facebookProfile.Email).ConfigureAwait(false);
+						usuario = await apiUsuario.GetUsuarioPorEmail(facebookProfile.Email);
 					}
 
 					if (usuario == null)
@@ -136,8 +134,7 @@ namespace Mobile.Pages
 						{
 						}
                         UserDialogs.Instance.HideLoading();
-						// Navigation is marshalled to the UI thread because the await above does
-						// not resume on it.
+						// Navigation is posted to the UI thread.
 						Device.BeginInvokeOnMainThread (async () =>
 						{
 							await Application.Current.MainPage.Navigation.PushAsync (new CadastroPage (usuario), false);

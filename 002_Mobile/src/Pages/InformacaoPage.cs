@@ -24,6 +24,8 @@ namespace Mobile.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            if (!ComInternet)
+                return;
 
             // Populate runs before binding so Conteudo is ready when the HTML source binds.
             _model.Populate();

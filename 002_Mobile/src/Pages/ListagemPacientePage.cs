@@ -48,12 +48,14 @@ namespace Mobile.Pages
 
         /// <summary>
         /// Here base.OnAppearing runs first and the list loads afterwards; when offline model is
-        /// null and PopulateList throws.
+        /// null and nothing loads.
         /// </summary>
         protected async override void OnAppearing()
         {
             base.OnAppearing();
-            
+            if (!ComInternet)
+                return;
+
             await model.PopulateList();
         }
 

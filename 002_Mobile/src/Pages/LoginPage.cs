@@ -273,8 +273,8 @@ namespace Mobile.Pages
                 return;
             }
 
-            // Every exit below must hide this loading dialog; the two successful paths replace
-            // MainPage without hiding it.
+            // Every exit below must hide this loading dialog; on the home path GetHomePage hides
+            // it.
             UserDialogs.Instance.ShowLoading("Aguarde...");
 
             try
@@ -301,6 +301,7 @@ namespace Mobile.Pages
                 // home page.
                 if (usuario.FlVerificado == false)
                 {
+                    UserDialogs.Instance.HideLoading();
                     Application.Current.MainPage = new NavigationPage(new FacebookVerificarSMS());
                     return;
                 }

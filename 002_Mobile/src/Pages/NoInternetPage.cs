@@ -65,7 +65,8 @@ namespace Mobile.Pages
         }
 
         /// <summary>
-        /// async void event handler: exceptions from the awaited calls are not caught here.
+        /// async void event handler: exceptions from the awaited calls are not caught here. After
+        /// a failed SetMainPage there is no StartPage and this page stays.
         /// </summary>
         private async void VerificarConexaoInternet(object sender, EventArgs eventArgs)
         {
@@ -82,7 +83,8 @@ namespace Mobile.Pages
                 // it, then StartPage becomes the root.
                 await App.UpdateAPIToken();
                 await App.SetMainPage();
-                Application.Current.MainPage = App.StartPage;
+                if (App.StartPage != null)
+                    Application.Current.MainPage = App.StartPage;
             }
             
             Device.BeginInvokeOnMainThread(() =>

@@ -62,9 +62,8 @@ namespace Mobile.Pages
 
         public PrincipalPage()
         {
-            // Without connectivity nothing below runs, so _vm and every control stay null.
-            // OnAppearing still dereferences _vm, so anything added there must allow for this
-            // case.
+            // Without connectivity nothing below runs, so _vm and every control stay null, and
+            // OnAppearing does nothing.
             if (ComInternet)
             {
                 // The toolbar always holds exactly two items: a caption and a switch icon. The
@@ -361,8 +360,8 @@ namespace Mobile.Pages
             // Posição atual
             AbsoluteLayout.SetLayoutBounds(PosicaoAtualImage, new Rectangle(0.96, 0.8, AbsoluteLayout.AutoSize, AbsoluteLayout.AutoSize));
             AbsoluteLayout.SetLayoutFlags(PosicaoAtualImage, AbsoluteLayoutFlags.PositionProportional);
-            BtnNovoChamado.HorizontalOptions = LayoutOptions.End;
-            BtnNovoChamado.VerticalOptions = LayoutOptions.Start;
+            PosicaoAtualImage.HorizontalOptions = LayoutOptions.End;
+            PosicaoAtualImage.VerticalOptions = LayoutOptions.Start;
 
             // Sugestão de endereços 
             SearchBar.HorizontalOptions = LayoutOptions.FillAndExpand;
@@ -457,6 +456,8 @@ namespace Mobile.Pages
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            if (!ComInternet)
+                return;
 
             await _vm.BuscarLocalizacaoAtual(true);
             await _vm.CarregarListaDePacientes();

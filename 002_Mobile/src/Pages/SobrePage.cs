@@ -50,11 +50,13 @@ namespace Mobile.Pages
         }
         
         /// <summary>
-        /// Reloads the list every time the page shows; model is null here if the constructor
-        /// skipped setup offline.
+        /// Reloads the list every time the page shows, unless the constructor skipped setup
+        /// offline.
         /// </summary>
         protected override async void OnAppearing()
         {
+            if (!ComInternet)
+                return;
             await model.PopulateList();
         }
 

@@ -875,7 +875,7 @@ namespace Mobile.Pages
 
         /// <summary>
         /// Resends a cancelled request by reading it fresh from the API and posting it again as a
-        /// new submission. Any exception ends the method without a dialog.
+        /// new submission. Any exception ends the method with the retry alert.
         /// </summary>
         private async void ReenviarAtendimento()
         {
@@ -917,6 +917,7 @@ namespace Mobile.Pages
             catch (Exception ex)
             {
                 var str = ex.ToString();
+                await UserDialogs.Instance.AlertAsync("Ocorreu um problema na solicitação, tente novamente!", "Solicitação");
             }
         }
 

@@ -250,7 +250,7 @@ namespace Mobile.ViewModels
                     else
                     {
                         //Falha de comunicação interna
-                        if (response.IdSSO == null)
+                        if (string.IsNullOrEmpty(response.IdSSO))
                         {
                             // The action sheet returns the chosen button's text, so the
                             // comparisons below rely on these exact strings.
@@ -262,8 +262,8 @@ namespace Mobile.ViewModels
                             if (opcao == "Tentar Novamente")
                             {
                                 // There are at most three retries, each preceded by a 5 s wait, so
-                                // about 15 s pass before giving up. Here success needs a non-empty
-                                // IdSSO, while the first attempt only checked for null.
+                                // about 15 s pass before giving up. Success needs a non-empty
+                                // IdSSO, as on the first attempt.
                                 var contador = 1;
                                 do
                                 {

@@ -361,10 +361,9 @@ namespace Mobile.ViewModels
             }
             set
             {
-                // Empty text stores null. Any other text must be a whole number, because
-                // Convert.ToInt32 throws: "20" stores 20, while " " or "2 0" throws
-                // FormatException.
-                _fichaMedica.SemanasGravidez = string.IsNullOrEmpty(value) ? default(int?) : Convert.ToInt32(value);
+                // Empty text stores null and a whole number stores it: "20" stores 20. Any other
+                // text, such as "2.5" or "2 0", keeps the weeks stored before.
+                _fichaMedica.SemanasGravidez = string.IsNullOrEmpty(value) ? default(int?) : int.TryParse(value, out var semanas) ? semanas : _fichaMedica.SemanasGravidez;
                 OnPropertyChanged("SemanasGravidez");
             }
         }

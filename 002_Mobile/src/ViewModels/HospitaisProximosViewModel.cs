@@ -77,9 +77,8 @@ namespace Mobile.ViewModels
 
                 if (position == null)
                 {
+                    UserDialogs.Instance.HideLoading();
                     UserDialogs.Instance.ShowError("Falha ao obter localização! tente novamente!", 2000);
-                    // Returning here leaves the loading dialog open; showing the error is all this
-                    // path does.
                     return;
                 }
 
@@ -124,6 +123,7 @@ namespace Mobile.ViewModels
             {
                 var ex = erro.ToString();
                 // Any failure, including location errors, gets the same connection message.
+                UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
             }
 

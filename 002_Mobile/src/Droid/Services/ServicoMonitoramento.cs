@@ -66,9 +66,14 @@ namespace Mobile.Droid.Services
             AberturaChamadoAndamento = false;       
             notification = new Notification.Builder(this);
 
-            // The cast requires Forms.Context to be the MainActivity; any other context throws
-            // here.
-            view = (MainActivity)Forms.Context;
+            // Restarted by the system without the app's MainActivity, the service has no app to
+            // serve and stops.
+            view = Forms.Context as MainActivity;
+            if (view == null)
+            {
+                StopSelf();
+                return StartCommandResult.NotSticky;
+            }
 
             Intent mainIntent = new Intent(view, typeof(MainActivity));
             PendingIntent mainPendingIntent = PendingIntent.GetActivity(view, 0, mainIntent, PendingIntentFlags.UpdateCurrent);
@@ -96,6 +101,13 @@ namespace Mobile.Droid.Services
             // are registered.
             StartForeground(SERVICE_RUNNING_NOTIFICATION_ID, notification.Build());
 
+            // A start of the running service replaces the listeners the last start registered.
+            if (mLocationListeners != null)
+            {
+                mLocationManager.RemoveUpdates(mLocationListeners[0]);
+                mSensorManager.UnregisterListener(mAccelerometerListeners[0]);
+            }
+
             mLocationListeners = new LocationListener[]
             {
                 new LocationListener(LocationManager.PassiveProvider, this)                          
@@ -118,7 +130,9 @@ namespace Mobile.Droid.Services
 
         public override void OnDestroy()
         {
-            mSensorManager.UnregisterListener(mAccelerometerListeners[0]);
+            // A service stopped before its first start has no listeners to remove.
+            mLocationManager?.RemoveUpdates(mLocationListeners[0]);
+            mSensorManager?.UnregisterListener(mAccelerometerListeners[0]);
             base.OnDestroy();
         }
 
@@ -126,8 +140,8 @@ namespace Mobile.Droid.Services
         {
             String NOTIFICATION_CHANNEL_ID = "servicoMonitoramento";
             var NOTIFICATION_CHANNEL_NAME = "Servico de monitoramento";
-            // Importance None keeps the persistent notification from making sound or popping up.
-            NotificationChannel servicoChannel = new NotificationChannel(NOTIFICATION_CHANNEL_ID, NOTIFICATION_CHANNEL_NAME, NotificationImportance.None);
+            // Importance Low keeps the persistent notification from making sound or popping up.
+            NotificationChannel servicoChannel = new NotificationChannel(NOTIFICATION_CHANNEL_ID, NOTIFICATION_CHANNEL_NAME, NotificationImportance.Low);
             servicoChannel.LockscreenVisibility = NotificationVisibility.Public;
             var notificationManager = (GetSystemService(Context.NotificationService) as NotificationManager);
             notificationManager.CreateNotificationChannel(servicoChannel);
@@ -241,12 +255,12 @@ namespace Mobile.Droid.Services
 
                     var mainActivity = (Android.App.Activity)((MainActivity)Forms.Context);
                     var resultado = mainActivity.IsFinishing.ToString();
-                    // NewTask is used when MainActivity is destroyed or below Android O; ClearTop
-                    // is used only when it is alive on O or later.
+                    // Started from a service, the activity always needs NewTask; ClearTop is added
+                    // when MainActivity is alive on O or later.
                     if (mainActivity.IsDestroyed)
                         intent.SetFlags(ActivityFlags.NewTask);
                     else if (Build.VERSION.SdkInt >= BuildVersionCodes.O) 
-                        intent.SetFlags(ActivityFlags.ClearTop);
+                        intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
                     else
                         intent.SetFlags(ActivityFlags.NewTask);
 
@@ -263,6 +277,7 @@ namespace Mobile.Droid.Services
             catch (Exception ex)
             {
                 var mensagemStackTrace = ex.ToString();
+                AberturaChamadoAndamento = false;
             }
 
         }
@@ -319,11 +334,13 @@ namespace Mobile.Droid.Services
                     }
 
 
-                    // Without any position the request is only logged and abandoned, with no call
-                    // placed.
+                    // Without any position the request is only logged and abandoned; on the
+                    // automatic path 192 is called instead.
                     if (position == null)
                     {
                         await Mobile.SAL.apiUsuario.LogUtilizacao(Configuracoes.Usuario.Id, Configuracoes.Versao, Device.RuntimePlatform + " - Atendimento não concluido(Localização não habilitada)");
+                        if (AbreDireto)
+                            LigaSAMU();
                         return;
                     }
                     _atendimento.Cidade = await BuscarLocalizacaoAtual(position);
@@ -347,9 +364,15 @@ namespace Mobile.Droid.Services
                             result = await Mobile.SAL.apiAtendimento.Post(_atendimento);
                             UserDialogs.Instance.HideLoading();
 
+                            if (!string.IsNullOrEmpty(result?.IdSSO))
+                            {
+                                await AtendimentoAbertoComSucesso(result);
+                                return;
+                            }
+
                             // Once a post is received but unconfirmed, up to three further posts 5
                             // seconds apart wait for an IdSSO.
-                            if (result != null && result.IdSSO == null)
+                            if (result != null)
                             {
                                 for (int contador2 = 1; contador2 <= 3; contador2++)
                                 {
@@ -397,7 +420,7 @@ namespace Mobile.Droid.Services
                             }
                         }
                     }
-                    else if (result.IdSSO == null)
+                    else if (string.IsNullOrEmpty(result.IdSSO))
                     {
                         // Received but unconfirmed on the first post: up to three retries 5
                         // seconds apart, worst case about 15 seconds plus request time.

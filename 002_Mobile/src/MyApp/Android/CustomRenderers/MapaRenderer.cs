@@ -37,14 +37,16 @@ namespace MyApp.Android.CustomRenderers
         }
 
         /// <summary>
-        /// The click handler is detached before the element changes so a reused map doesn't raise
-        /// OnTap twice; GetMapAsync later calls OnMapReady, which attaches it again.
+        /// The click handlers are detached before the element changes so a reused map doesn't
+        /// raise OnTap or OnDoubleTap twice; GetMapAsync later calls OnMapReady, which attaches
+        /// them again.
         /// </summary>
         protected override void OnElementChanged(ElementChangedEventArgs<global::Xamarin.Forms.Maps.Map> e)
         {
             if (_map != null)
             {
                 _map.MapClick -= googleMap_MapClick;
+                _map.MapLongClick -= googleMap_MapLongClick;
             }
 
             base.OnElementChanged(e);
