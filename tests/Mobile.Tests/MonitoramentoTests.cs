@@ -56,15 +56,18 @@ namespace Mobile.Tests
             }
         }
     
-        /// <summary>Signed in with a fix in coverage and the monitoring switched on.</summary>
-        Dispositivo.Telefone Monitorando(string email)
+        /// <summary>Signed in, with a fix in coverage unless comGps is false, and the monitoring switched on.</summary>
+        Dispositivo.Telefone Monitorando(string email, bool comGps = true)
         {
             a.CriarUsuario(email, "senha123", verificado: true);
             var t = a.Entrar(email, "senha123");
             t.Esperar("Monitoramento");
-            t.Comando("gps -23.5649 -46.6519");
-            a.Em("tocar", "(imagem position)");
-            t.Esperar("Avenida Paulista, 1000");
+            if (comGps)
+            {
+                t.Comando("gps -23.5649 -46.6519");
+                a.Em("tocar", "(imagem position)");
+                t.Esperar("Avenida Paulista, 1000");
+            }
             if (t.Tela().Contains("(barra) ON")) a.Em("tocar", "(barra) ON");
             a.Em("tocar", "(barra) OFF");
             Assert.Contains("[gps em uso]", t.Esperar("[notificacao] 192 Online: Estamos cuidando de você."));
@@ -84,12 +87,7 @@ namespace Mobile.Tests
         [Fact]
         public void AcimaDe25gSemPosicaoLiga192()
         {
-            a.CriarUsuario("sem.posicao@exemplo.com", "senha123", verificado: true);
-            var t = a.Entrar("sem.posicao@exemplo.com", "senha123");
-            t.Esperar("Monitoramento");
-            if (t.Tela().Contains("(barra) ON")) a.Em("tocar", "(barra) ON");
-            a.Em("tocar", "(barra) OFF");
-            t.Esperar("[notificacao]");
+            var t = Monitorando("sem.posicao@exemplo.com", comGps: false);
             // No GPS fix: the wait for one gives up after ten seconds.
             t.Comando("acelerometro 150 150 150");
             t.Esperar("[chamada] tel:192", 30);
