@@ -153,7 +153,7 @@ namespace Mobile.SAL
             }
         }
 
-        public static async System.Threading.Tasks.Task<List<Atendimento.Model.Atendimento>> GetAtendimentosRebecidos(Guid idUsuario)
+        public static async System.Threading.Tasks.Task<List<Atendimento.Model.Atendimento>> GetAtendimentosRecebidos(Guid idUsuario)
         {
             try
             {

@@ -214,7 +214,7 @@ namespace Mobile.SAL
                         endereco.Lng = resultEndereco.geometry.location.lng;
                         // The CEP lookup only yields a point; a second reverse geocode fills the
                         // address fields, replacing this object.
-                        endereco = await GetEnderecoLatLng((double)endereco.Lat.Value, (double)endereco.Lng.Value);
+                        endereco = await GetEnderecoLatLng(endereco.Lat.Value, endereco.Lng.Value);
                         return endereco;
                     }
                 }

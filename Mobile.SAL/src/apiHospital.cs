@@ -16,9 +16,7 @@ namespace Mobile.SAL
         {
             get
             {
-                IHospital x = RestService.For<IHospital>(GMapshttpApiClient.Client, httpApiClient.Settings);
-
-                return x;
+                return RestService.For<IHospital>(GMapshttpApiClient.Client, httpApiClient.Settings);
             }
         }
         public static async Task<List<Hospital>> GetHospitaisProximos(double lat, double lng, bool todos = false)
@@ -68,7 +66,7 @@ namespace Mobile.SAL
             double radians = degrees * Math.PI / 180;
             return (radians);
         }
-        public static double CalculateDistance(double latOrigin, double lngOrigen, double lat, double lng)
+        public static double CalculateDistance(double latOrigin, double lngOrigin, double lat, double lng)
         {
 
             double dist;
@@ -76,7 +74,7 @@ namespace Mobile.SAL
 
             // convert to radians
             double lat1_r = DegreesToRadians(latOrigin);
-            double lon1_r = DegreesToRadians(lngOrigen);
+            double lon1_r = DegreesToRadians(lngOrigin);
             double lat2_r = DegreesToRadians(lat);
             double lon2_r = DegreesToRadians(lng);
 

@@ -17,12 +17,12 @@ namespace Mobile.SAL
     public static class GMapshttpApiClient
     {        
         public static HttpClient Client { get {
-                NativeMessageHandler Handler = new NativeMessageHandler();
-                Handler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
-                HttpClient Client = new HttpClient(Handler) {  BaseAddress = new Uri(Constantes.APIGMapsApiURL), Timeout = TimeSpan.FromMinutes(1) };
-                Client.DefaultRequestHeaders.Accept.Clear();                
-                Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                return Client;
+                NativeMessageHandler handler = new NativeMessageHandler();
+                handler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
+                HttpClient client = new HttpClient(handler) {  BaseAddress = new Uri(Constantes.APIGMapsApiURL), Timeout = TimeSpan.FromMinutes(1) };
+                client.DefaultRequestHeaders.Accept.Clear();                
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                return client;
             }
         }
     }
@@ -39,27 +39,27 @@ namespace Mobile.SAL
         public static readonly RefitSettings Settings = new RefitSettings(new NewtonsoftJsonContentSerializer());
 
         public static HttpClient Client { get {
-                NativeMessageHandler Handler = new NativeMessageHandler();
-                Handler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
-                Handler.Timeout = TimeSpan.FromSeconds(120);  
+                NativeMessageHandler handler = new NativeMessageHandler();
+                handler.AutomaticDecompression = DecompressionMethods.Deflate | DecompressionMethods.GZip;
+                handler.Timeout = TimeSpan.FromSeconds(120);  
 
-                HttpClient Client = new HttpClient(Handler) { BaseAddress = new Uri(Constantes.APIUrl), Timeout = TimeSpan.FromSeconds(120) };
+                HttpClient client = new HttpClient(handler) { BaseAddress = new Uri(Constantes.APIUrl), Timeout = TimeSpan.FromSeconds(120) };
 
-                Client.DefaultRequestHeaders.Accept.Clear();                
-                Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));                
+                client.DefaultRequestHeaders.Accept.Clear();                
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));                
                 // Only when a token has been saved under "apiToken" is the Authorization header
                 // set. Its scheme and value come from the stored JSON's TokenType and AccessToken.
                 // Without a saved token, requests go out unauthenticated.
                 if (Xamarin.Forms.Application.Current.Properties.ContainsKey("apiToken"))
                 {
                     var apiauth = JsonConvert.DeserializeObject<APIAuthToken>(Xamarin.Forms.Application.Current.Properties["apiToken"].ToString());
-                    Client.DefaultRequestHeaders.Accept.Clear();
-                    Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                    Client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(apiauth.TokenType, apiauth.AccessToken);
+                    client.DefaultRequestHeaders.Accept.Clear();
+                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                    client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(apiauth.TokenType, apiauth.AccessToken);
                 }
 
-                Client.Timeout = TimeSpan.FromSeconds(120);
-                return Client;
+                client.Timeout = TimeSpan.FromSeconds(120);
+                return client;
             }
         }        
 

@@ -18,11 +18,11 @@ namespace Mobile.SAL.GoogleApi
             if (results?.Count() > 0)
             {
                 // Removo os locais que não possuem o nome hospital, santa casa, pronto socorro, pronto atendimento, upa ou ubs, a menos que todos sejam pedidos
-                foreach (var google in results)
+                foreach (var result in results)
                 {
                     // Lowercased so the match ignores case; a result with a null name would throw
                     // here.
-                    string name = google.name.ToLower();
+                    string name = result.name.ToLower();
                     // Plain substring match, so "upa" also matches any name containing those
                     // letters, e.g. "Grupa".
                     if (todos ||
@@ -37,11 +37,11 @@ namespace Mobile.SAL.GoogleApi
                         // throws.
                         var local = new Hospital
                         {
-                            Endereco = google.vicinity,
-                            Lat = google.geometry.location.lat,
-                            Lng = google.geometry.location.lng,
-                            Nome = google.name,
-                            UrlImagem = google.icon
+                            Endereco = result.vicinity,
+                            Lat = result.geometry.location.lat,
+                            Lng = result.geometry.location.lng,
+                            Nome = result.name,
+                            UrlImagem = result.icon
                         };
 
                         hospitais.Add(local);
