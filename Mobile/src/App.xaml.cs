@@ -47,9 +47,9 @@ namespace Mobile
         /// These resource keys must match the DynamicResource names used by the styles in App.xaml.
         /// They are set after InitializeComponent, which loads those styles.
         /// </summary>
-        public App(int Height = 0)
+        public App(int height = 0)
         {
-            ScreenHeight = Height;
+            ScreenHeight = height;
             InitializeComponent();
 
             Xamarin.Forms.Application.Current.Resources["backgroundColor"] = Configuracoes.backgroundColor;

@@ -154,7 +154,7 @@ namespace Mobile
         /// </summary>
         public static async void Salvar(string key, string value)
         {
-            var app = (App)Xamarin.Forms.Application.Current;
+            var app = Xamarin.Forms.Application.Current;
 
             app.Properties[key] = value;
 

@@ -11,19 +11,17 @@ namespace Mobile.Helpers
         /// </summary>
         public static int IndexOf(this System.Collections.IEnumerable self, object obj)
         {
-            int index = -1;
             var enumerator = self.GetEnumerator();
             int i = 0;
             while (enumerator.MoveNext())
             {
                 if (enumerator.Current == obj)
                 {
-                    index = i;
-                    return index;
+                    return i;
                 }
                 i++;
             }
-            return index;
+            return -1;
         }
 
     }

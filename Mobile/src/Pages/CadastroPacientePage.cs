@@ -39,7 +39,7 @@ namespace Mobile.Pages
         /// These cities belong to the state currently selected, in the same order as pickerCidade's
         /// items.
         /// </summary>
-        List<Cidade> retorno = new List<Cidade>();
+        List<Cidade> cidades = new List<Cidade>();
 
 
         #endregion
@@ -131,26 +131,26 @@ namespace Mobile.Pages
             entryNome.SetBinding(Xamarin.Forms.Entry.TextProperty, "Nome");
             entryNome.Behaviors.Add(new EntryLengthValidatorBehavior { MaxLength = 100 });
 
-            Picker entrySexo = new Picker
+            Picker pickerSexo = new Picker
             {
                 Title = "Sexo"
             };
             // The sex picker holds the enum names as text, so the bound Sexo value must equal one
             // of these names to appear selected.
-            entrySexo.Items.Add(EnumSexo.MASCULINO.ToString());
-            entrySexo.Items.Add(EnumSexo.FEMININO.ToString());
-            entrySexo.SetBinding(Picker.SelectedItemProperty, "Sexo");
+            pickerSexo.Items.Add(EnumSexo.MASCULINO.ToString());
+            pickerSexo.Items.Add(EnumSexo.FEMININO.ToString());
+            pickerSexo.SetBinding(Picker.SelectedItemProperty, "Sexo");
 
-            Picker entryTipoIdade = new Picker
+            Picker pickerTipoIdade = new Picker
             {
                 Title = "Tipo Idade"
             };
             // The age-type picker holds the Description texts, so the bound TipoIdade value must
             // use those same strings to be selected.
-            entryTipoIdade.Items.Add(EnumTipoIdade.ANOS.Description());
-            entryTipoIdade.Items.Add(EnumTipoIdade.MESES.Description());
-            entryTipoIdade.Items.Add(EnumTipoIdade.DIAS.Description());
-            entryTipoIdade.SetBinding(Picker.SelectedItemProperty, "TipoIdade");
+            pickerTipoIdade.Items.Add(EnumTipoIdade.ANOS.Description());
+            pickerTipoIdade.Items.Add(EnumTipoIdade.MESES.Description());
+            pickerTipoIdade.Items.Add(EnumTipoIdade.DIAS.Description());
+            pickerTipoIdade.SetBinding(Picker.SelectedItemProperty, "TipoIdade");
 
             Label labelIdade = new Label
             {
@@ -284,7 +284,7 @@ namespace Mobile.Pages
                         }
                     },
                     entryNome,
-                    entrySexo,
+                    pickerSexo,
                     entryCep,
                     new StackLayout
                     {
@@ -374,7 +374,7 @@ namespace Mobile.Pages
                                 HorizontalOptions = LayoutOptions.Center,
                                 Children =
                                 {
-                                    entryTipoIdade
+                                    pickerTipoIdade
                                 }
                             }
                         }
@@ -435,19 +435,17 @@ namespace Mobile.Pages
                 // The title shows "Carregando" while the async city lookup runs, and it is reset
                 // to "Cidade" once the list is filled.
                 pickerCidade.Title = "Carregando";
-                var estado = ((Picker)sender).Items[((Picker)sender).SelectedIndex];
 
                 // The state picker's items are added in the same order as the estados list, so
                 // SelectedIndex is also an index into estados. That index is how the chosen UF is
                 // turned into the Id passed to RetornaCidades. Reordering either list without the
                 // other would load the wrong state's cities.
-                retorno = await _model.RetornaCidades(estados[pickerEstado.SelectedIndex].Id);
-                retorno.ToString();
+                cidades = await _model.RetornaCidades(estados[pickerEstado.SelectedIndex].Id);
 
                 // The old state's cities are removed first, so the picker only ever lists cities
                 // of the currently selected state.
                 pickerCidade.Items.Clear();
-                foreach (var item in retorno)
+                foreach (var item in cidades)
                 {
                     pickerCidade.Items.Add(item.NmCidade);
                 }
@@ -477,15 +475,15 @@ namespace Mobile.Pages
             try
             {
                 // SelectedIndex is -1 when nothing is selected, which happens for example after
-                // the items are cleared for a new state. Indexing retorno with -1 would throw, so
+                // the items are cleared for a new state. Indexing cidades with -1 would throw, so
                 // that case is skipped and the previous idCidade is left as it is.
                 if (pickerCidade.SelectedIndex != -1)
                 {
-                    // retorno holds the cities in the same order they were added to pickerCidade,
+                    // cidades holds the cities in the same order they were added to pickerCidade,
                     // so the picker's index selects the matching city Id. This holds only while
-                    // retorno is not replaced after the items are filled. A later state change
+                    // cidades is not replaced after the items are filled. A later state change
                     // refills both together.
-                    _model.idCidade = retorno[pickerCidade.SelectedIndex].Id;
+                    _model.idCidade = cidades[pickerCidade.SelectedIndex].Id;
                 }
             }
             catch { }

@@ -18,7 +18,7 @@ namespace Mobile.Pages
         private readonly Picker pickerCidade = new Picker();
         private readonly Picker pickerEstado = new Picker() { Title = "Estado" };
         readonly List<Estado> estados = new List<Estado>();
-        List<Cidade> retorno = new List<Cidade>();
+        List<Cidade> cidades = new List<Cidade>();
 
         public CadastroPage()
         {
@@ -88,7 +88,7 @@ namespace Mobile.Pages
             {
                 Placeholder = "Email",
                 Keyboard = Keyboard.Email,
-                IsEnabled = Configuracoes.Usuario == null ? true : false
+                IsEnabled = Configuracoes.Usuario == null
             };
             entryEmail.Behaviors.Add(new EntryLengthValidatorBehavior { MaxLength = 255 });
             entryEmail.SetBinding(Entry.TextProperty, "Email");
@@ -249,9 +249,9 @@ namespace Mobile.Pages
 
             // Picker items are added in the same order as estados, which is what lets
             // SelectedIndex be used directly as an index into estados.
-            foreach (var star in estados)
+            foreach (var estado in estados)
             {
-                pickerEstado.Items.Add(star.UF);
+                pickerEstado.Items.Add(estado.UF);
             }
 
             pickerEstado.SetBinding(Picker.SelectedItemProperty, ("Estado"));
@@ -486,9 +486,9 @@ namespace Mobile.Pages
 
         async void AdicionarFichaMedica()
         {
-            // Configuracoes.Usuario is cast to Paciente; this toolbar item is added only when a
-            // user is signed in, and a signed-in user of another type would make the cast throw.
-            await ((MasterDetailPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new FichaMedicaPage(((Paciente)Configuracoes.Usuario).Id), false);
+            // This toolbar item is added only when a user is signed in, so Configuracoes.Usuario
+            // is set here.
+            await ((MasterDetailPage)Application.Current.MainPage).Detail.Navigation.PushAsync(new FichaMedicaPage(Configuracoes.Usuario.Id), false);
         }
 
         async void PickerEstado_SelectedIndexChanged(object sender, EventArgs e)
@@ -499,18 +499,16 @@ namespace Mobile.Pages
                 // "Cidade" only after the list arrives; if the request throws, the title stays on
                 // the loading text because the catch does nothing.
                 pickerCidade.Title = "Carregando";
-                var ufSelecionado = (((Picker)sender).Items[((Picker)sender).SelectedIndex]);
                 // The city request uses the state's Id, not its UF text, so the list order in
                 // estados must match the order the UFs were added to pickerEstado; index i in the
                 // picker is index i in estados.
-                retorno = await _model.RetornaCidades(estados[pickerEstado.SelectedIndex].Id);
-                retorno.ToString();
+                cidades = await _model.RetornaCidades(estados[pickerEstado.SelectedIndex].Id);
                 // Old cities are cleared before the new list is added, so switching from one state
                 // to another never mixes cities of both states.
                 pickerCidade.Items.Clear();
-                foreach (var star in retorno)
+                foreach (var cidade in cidades)
                 {
-                    pickerCidade.Items.Add(star.NmCidade);
+                    pickerCidade.Items.Add(cidade.NmCidade);
                 }
                 pickerCidade.Title = "Cidade";
                 // The handler is detached first, so after several state picks one city selection
@@ -538,12 +536,12 @@ namespace Mobile.Pages
             try
             {
                 // SelectedIndex is -1 while nothing is chosen, for example right after the items
-                // are cleared; indexing retorno with -1 would throw.
+                // are cleared; indexing cidades with -1 would throw.
                 if (pickerCidade.SelectedIndex != -1)
                 {
-                    // retorno is the list that filled pickerCidade, so the selected index maps to
+                    // cidades is the list that filled pickerCidade, so the selected index maps to
                     // the matching Cidade and its Id is stored in the model.
-                    _model.idCidade = retorno[pickerCidade.SelectedIndex].Id;
+                    _model.idCidade = cidades[pickerCidade.SelectedIndex].Id;
                 }
             }
             catch (Exception)

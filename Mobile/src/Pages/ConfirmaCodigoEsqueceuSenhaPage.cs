@@ -86,7 +86,7 @@ namespace Mobile.Pages
             };
             BtnConfirmarCodigo.Clicked += BtnConfirmarCodigo_Clicked;
 
-            var mainPage = new StackLayout
+            var stackPage = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Start,
@@ -100,7 +100,7 @@ namespace Mobile.Pages
                 }
             };
 
-            Content = mainPage;
+            Content = stackPage;
         }
 
         private async void BtnConfirmarCodigo_Clicked(object sender, EventArgs e)

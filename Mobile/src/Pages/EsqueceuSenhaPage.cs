@@ -43,11 +43,11 @@ namespace Mobile.Pages
             // Only iOS and Android get a logo margin; other platforms keep the default.
             switch (Device.RuntimePlatform)
             {
-                case "iOS":
+                case Device.iOS:
                     imageLogo.Margin = new Thickness(0, App.ScreenHeight * .05, 0, 60);
                     break;
 
-                case "Android":
+                case Device.Android:
                     imageLogo.Margin = new Thickness(0, 0, 0, 70);
                     break;
             }

@@ -39,9 +39,9 @@ namespace Mobile.Pages
 
         async void WebViewOnNavigating(object sender, WebNavigatingEventArgs e)
         {
-            var authUrl = ExtractAccessTokenFromUrl(e.Url);
+            var code = ExtractCodeFromUrl(e.Url);
 
-            if (authUrl != "")
+            if (code != "")
             {                
                 SetPageContent();
             }
@@ -51,7 +51,7 @@ namespace Mobile.Pages
         {
             try {
                 
-                await apiUsuario.Verificado(((Paciente)Configuracoes.Usuario).Id);
+                await apiUsuario.Verificado(Configuracoes.Usuario.Id);
                 Application.Current.MainPage = await App.GetHomePage(Configuracoes.Usuario);
             }
             catch (Exception)
@@ -104,7 +104,7 @@ namespace Mobile.Pages
             return ufs.First(w => w.Value.Equals(estado)).Key;
         }
 
-        string ExtractAccessTokenFromUrl(string url)
+        string ExtractCodeFromUrl(string url)
         {
             
 

@@ -48,14 +48,14 @@ namespace Mobile.Pages
                 htmlSource.BindingContext = _browser.BindingContext;
             };
 
-            var stackPage2 = new StackLayout
+            var stackPage = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Children = { _browser }
             };
 
-            Content = stackPage2;
+            Content = stackPage;
         }
     }
 }

@@ -205,14 +205,14 @@ namespace Mobile.Pages
                 new Frame
                 {
                    CornerRadius = 10,
-                   BackgroundColor = new Color(1, 1, 1, 1),
+                   BackgroundColor = Color.White,
                    Padding = new Thickness(0,0,0,2),
                    Content = EntryEmail
                 },
                 new Frame
                 {
                    CornerRadius = 10,
-                   BackgroundColor = new Color(1, 1, 1, 1),
+                   BackgroundColor = Color.White,
                    Padding = new Thickness(0,0,0,2),
                    Content = EntrySenha
                 },
@@ -308,10 +308,8 @@ namespace Mobile.Pages
 
                 Application.Current.MainPage = await App.GetHomePage(Configuracoes.Usuario);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
-
                 UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
                 return;
@@ -325,10 +323,8 @@ namespace Mobile.Pages
             {
                 await Application.Current.MainPage.Navigation.PushAsync(new CadastroPage(), false);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
-
                 UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
                 return;
@@ -341,10 +337,8 @@ namespace Mobile.Pages
             {
                 await Application.Current.MainPage.Navigation.PushAsync(new FacebookLoginPage(), false);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
-
                 UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
                 return;

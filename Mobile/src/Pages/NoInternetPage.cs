@@ -27,7 +27,7 @@ namespace Mobile.Pages
                 Aspect = Aspect.AspectFit
             };
 
-            Label labelScan = new Label
+            Label labelMensagem = new Label
             {
                 Text = "Sua conexão com a internet caiu ou está muito lenta! =(",
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
@@ -51,7 +51,7 @@ namespace Mobile.Pages
                 Children =
                 {
                     logo,
-                    labelScan,
+                    labelMensagem,
                     btnTentarNovamente
                 }
             };

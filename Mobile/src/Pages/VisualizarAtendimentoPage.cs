@@ -43,7 +43,7 @@ namespace Mobile.Pages
         {
             if (ComInternet)
             {
-                Title = Title = "Visualizar Atendimento";
+                Title = "Visualizar Atendimento";
             }
 
             _model = new VisualizarAtendimentoViewModel();
@@ -58,7 +58,7 @@ namespace Mobile.Pages
         {
             if (ComInternet)
             {
-                Title = Title = "Visualizar Atendimento";
+                Title = "Visualizar Atendimento";
             }
 
             _idAtendimento = idAtendimento;
@@ -914,9 +914,8 @@ namespace Mobile.Pages
                     await UserDialogs.Instance.AlertAsync("Ocorreu um problema na solicitação, tente novamente!", "Solicitação");
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var str = ex.ToString();
                 await UserDialogs.Instance.AlertAsync("Ocorreu um problema na solicitação, tente novamente!", "Solicitação");
             }
         }
@@ -971,7 +970,7 @@ namespace Mobile.Pages
             // Because of RightToLeft, any short group ends up on the left. A length that is an
             // exact multiple of 3 gets a leading space, for example "123456" becomes " 123 456".
             // Input shorter than 3 characters is returned unchanged.
-            return Regex.Replace(idSSO, $".{{3}}", " $0", RegexOptions.RightToLeft);
+            return Regex.Replace(idSSO, ".{3}", " $0", RegexOptions.RightToLeft);
         }
     }
 }

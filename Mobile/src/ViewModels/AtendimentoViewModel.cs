@@ -224,22 +224,19 @@ namespace Mobile.ViewModels
             {
                 try
                 {
-                    // This is the same object as _atendimento, not a copy, so IdPaciente and the
-                    // timestamp land on both.
-                    var _atendimentoTemp = _atendimento;
                     Atendimento.Model.Atendimento response;
 
                     using (UserDialogs.Instance.Loading("Aguarde...", null, null, true))
                     {
                         // IdPaciente is only set for an existing patient with a non-empty Guid.
                         if (_atendimento.Paciente.Id != Guid.Empty)
-                            _atendimentoTemp.IdPaciente = _atendimento.Paciente.Id;
+                            _atendimento.IdPaciente = _atendimento.Paciente.Id;
 
                         // The opening time is stamped once. The retries below send this same
                         // value.
                         _atendimento.DtAberturaAtendimento = DateTimeOffset.Now;
 
-                        response = await apiAtendimento.Post(_atendimentoTemp);
+                        response = await apiAtendimento.Post(_atendimento);
                     }
 
                     //Falha de comunicação
@@ -269,7 +266,7 @@ namespace Mobile.ViewModels
                                 {
                                     await Task.Delay(5000);
                                     UserDialogs.Instance.ShowLoading($"Tentativa {contador} de 3.");
-                                    response = await apiAtendimento.Post(_atendimentoTemp);
+                                    response = await apiAtendimento.Post(_atendimento);
                                     UserDialogs.Instance.HideLoading();
 
                                     if (!string.IsNullOrEmpty(response?.IdSSO))

@@ -62,9 +62,9 @@ namespace Mobile.ViewModels
             // MasterDetailPage whose master is a MenuPage. Otherwise nothing happens.
             Device.BeginInvokeOnMainThread(() =>
             {
-                if (Application.Current.MainPage is MasterDetailPage tbp)
-                    if (tbp.Master is MenuPage mp)
-                        mp.Menu.ItemsSource = new MenuListData();
+                if (Application.Current.MainPage is MasterDetailPage masterDetail)
+                    if (masterDetail.Master is MenuPage menuPage)
+                        menuPage.Menu.ItemsSource = new MenuListData();
             });
         }
 

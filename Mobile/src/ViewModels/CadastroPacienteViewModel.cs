@@ -205,9 +205,7 @@ namespace Mobile.ViewModels
 
                 try
                 {
-                    // The logged-in user must be a Paciente. The cast throws otherwise, which ends
-                    // in the connection error below.
-                    _paciente.IdUsuario = ((Paciente)Configuracoes.Usuario).Id;
+                    _paciente.IdUsuario = Configuracoes.Usuario.Id;
                     _paciente.Ativo = true;
                     // The nested city object is dropped before posting, so the city is sent as
                     // IdCidade and NmCidade.

@@ -107,8 +107,8 @@ namespace Mobile.ViewModels
 
                         // The map centres on the first hospital in the order the service returned
                         // them.
-                        var pin1 = (Pin)_hospitais.First().Marker;
-                        _map.MoveToRegion(new MapSpan(pin1.Position, ZOOM_MAPA, ZOOM_MAPA));
+                        var primeiroPin = (Pin)_hospitais.First().Marker;
+                        _map.MoveToRegion(new MapSpan(primeiroPin.Position, ZOOM_MAPA, ZOOM_MAPA));
                     }
 
                     UserDialogs.Instance.HideLoading();
@@ -119,9 +119,8 @@ namespace Mobile.ViewModels
                     UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);
                 }
             }
-            catch (Exception erro)
+            catch (Exception)
             {
-                var ex = erro.ToString();
                 // Any failure, including location errors, gets the same connection message.
                 UserDialogs.Instance.HideLoading();
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão", 2000);

@@ -12,7 +12,7 @@ namespace Mobile.Droid.DependencyServiceImplementation
             try
             {
                 var intent = new Intent(Intent.ActionSend);
-                string menssageText;
+                string messageText;
 
                 if (image != null)
                 {
@@ -31,12 +31,12 @@ namespace Mobile.Droid.DependencyServiceImplementation
                     intent.SetType("text/plain");
                 }
 
-                menssageText = subject + "\r\n\r\n" + message;
+                messageText = subject + "\r\n\r\n" + message;
                 if (!string.IsNullOrEmpty(url))
                 {
-                    menssageText += "\r\n\r\n" + url;
+                    messageText += "\r\n\r\n" + url;
                 }
-                intent.PutExtra(Intent.ExtraText, menssageText);
+                intent.PutExtra(Intent.ExtraText, messageText);
                 // The chooser is started from the Forms context, not from this Activity instance.
                 Xamarin.Forms.Forms.Context.StartActivity(Intent.CreateChooser(intent, "Share"));
             }

@@ -10,7 +10,7 @@ namespace Mobile.Droid.Renderers
     public class DialogMessageActivity : Activity
     {
         private ServicoMonitoramento servicoMonitoramento;
-        MainActivity view;
+        MainActivity mainActivity;
         AlertDialog.Builder builder;
         Dialog dialog;
 
@@ -22,8 +22,8 @@ namespace Mobile.Droid.Renderers
 
             // The running MainActivity is taken from Forms.Context to reach the monitoring service
             // it owns.
-            view = (MainActivity)Xamarin.Forms.Forms.Context;
-            servicoMonitoramento = view.aplicativo.servicoMonitoramento;            
+            mainActivity = (MainActivity)Xamarin.Forms.Forms.Context;
+            servicoMonitoramento = mainActivity.aplicativo.servicoMonitoramento;            
 
             // The extra is turned into text here, so an intent without "mensagem" fails at this
             // call.

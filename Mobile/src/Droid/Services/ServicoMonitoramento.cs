@@ -26,7 +26,7 @@ namespace Mobile.Droid.Services
     [Service( Label="Monitoramento")]
     public class ServicoMonitoramento : Service
     {
-        MainActivity view;
+        MainActivity mainActivity;
         /// <summary>
         /// Minimum time between GPS updates in milliseconds; updates also need at least
         /// LOCATION_DISTANCE metres of movement.
@@ -68,15 +68,15 @@ namespace Mobile.Droid.Services
 
             // Restarted by the system without the app's MainActivity, the service has no app to
             // serve and stops.
-            view = Forms.Context as MainActivity;
-            if (view == null)
+            mainActivity = Forms.Context as MainActivity;
+            if (mainActivity == null)
             {
                 StopSelf();
                 return StartCommandResult.NotSticky;
             }
 
-            Intent mainIntent = new Intent(view, typeof(MainActivity));
-            PendingIntent mainPendingIntent = PendingIntent.GetActivity(view, 0, mainIntent, PendingIntentFlags.UpdateCurrent);
+            Intent mainIntent = new Intent(mainActivity, typeof(MainActivity));
+            PendingIntent mainPendingIntent = PendingIntent.GetActivity(mainActivity, 0, mainIntent, PendingIntentFlags.UpdateCurrent);
 
             // From Android O a notification must name a channel, so the builder is created with
             // the channel id.
@@ -118,7 +118,7 @@ namespace Mobile.Droid.Services
 
             Monitoramento();
             // Lets the app reach this running instance through its aplicativo object.
-            view.aplicativo.servicoMonitoramento = this;
+            mainActivity.aplicativo.servicoMonitoramento = this;
 
             return StartCommandResult.Sticky;
         }
@@ -196,9 +196,9 @@ namespace Mobile.Droid.Services
 
                 //Fim do controle.
 
-                var callIntent = "android.intent.action.CALL";
+                var callIntent = Intent.ActionCall;
                 var uri = Android.Net.Uri.Parse("tel:192");
-                var intent = new Intent(callIntent.ToString());
+                var intent = new Intent(callIntent);
                 // NewTask is required because the activity is started from a service, not an
                 // activity.
                 intent.SetFlags(ActivityFlags.NewTask);
@@ -253,8 +253,7 @@ namespace Mobile.Droid.Services
                     var intent = new Intent(this, typeof(DialogMessageActivity));
                     intent.PutExtra("mensagem", "Foi detectado uma possivel colisão, deseja abrir um chamado?");
 
-                    var mainActivity = (Android.App.Activity)((MainActivity)Forms.Context);
-                    var resultado = mainActivity.IsFinishing.ToString();
+                    var mainActivity = (MainActivity)Forms.Context;
                     // Started from a service, the activity always needs NewTask; ClearTop is added
                     // when MainActivity is alive on O or later.
                     if (mainActivity.IsDestroyed)
@@ -274,9 +273,8 @@ namespace Mobile.Droid.Services
                 else
                     AberturaChamadoAndamento = false;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var mensagemStackTrace = ex.ToString();
                 AberturaChamadoAndamento = false;
             }
 
@@ -542,9 +540,8 @@ namespace Mobile.Droid.Services
                     LigaSAMU();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var mensagemErro = ex.ToString();
                 UserDialogs.Instance.ShowError("Ocorreu um problema na conexão, tente novamente mais tarde!", 2000);
             }
             
@@ -609,7 +606,6 @@ namespace Mobile.Droid.Services
             
             public void OnAccuracyChanged(Sensor sensor, [GeneratedEnum] SensorStatus accuracy)
             {
-                var status = sensor.ToString();
             }
 
             public void OnSensorChanged(SensorEvent e)
