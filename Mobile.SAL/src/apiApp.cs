@@ -23,9 +23,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.AtualizacaoObrigatoria(versao);
-
-                return ret;
+                return await apiClient.AtualizacaoObrigatoria(versao);
             }
             catch
             {

@@ -21,9 +21,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.GetAtendimento(id);
-
-                return ret;
+                return await apiClient.GetAtendimento(id);
             }
             catch (ApiException ex)
             {
@@ -71,9 +69,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.Cancelar(cancelamento);
-
-                return ret;
+                return await apiClient.Cancelar(cancelamento);
 
             }
             catch (ApiException)
@@ -90,9 +86,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.GetAtendimentos(idUsuario);
-
-                return ret;
+                return await apiClient.GetAtendimentos(idUsuario);
             }
             catch (ApiException ex)
             {
@@ -112,9 +106,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.Post(atendimento);
-
-                return ret;
+                return await apiClient.Post(atendimento);
             }
             catch (ApiException ex)
             {
@@ -135,9 +127,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.LiberaNovoAtendimento(idPaciente);
-
-                return ret;
+                return await apiClient.LiberaNovoAtendimento(idPaciente);
             }
             catch (ApiException ex)
             {
@@ -157,9 +147,7 @@ namespace Mobile.SAL
         {
             try
             {
-                var ret = await apiClient.GetAtendimentosRecebidos(idUsuario);
-
-                return ret;
+                return await apiClient.GetAtendimentosRecebidos(idUsuario);
             }
             catch (ApiException ex)
             {
@@ -179,9 +167,7 @@ namespace Mobile.SAL
             try
             {
                 // Cidade.Estado must be non-null, or a NullReferenceException is rethrown below.
-                var ret = await apiClient.GetCidade(cidade.Estado.UF, cidade.NmCidade).ConfigureAwait(false);
-
-                return ret;
+                return await apiClient.GetCidade(cidade.Estado.UF, cidade.NmCidade).ConfigureAwait(false);
             }
             catch (ApiException ex)
             {
@@ -205,9 +191,7 @@ namespace Mobile.SAL
                 // null without a call.
                 if (cidades.Length == 2)
                 {
-                    var ret = await apiClient.GetCidades(cidades[0].Estado.UF, cidades[0].NmCidade, cidades[1].Estado.UF, cidades[1].NmCidade);
-
-                    return ret;
+                    return await apiClient.GetCidades(cidades[0].Estado.UF, cidades[0].NmCidade, cidades[1].Estado.UF, cidades[1].NmCidade);
                 }
                 else
                 {

@@ -26,18 +26,14 @@ namespace Mobile.SAL
             {
                 var userJson = await httpClient.GetStringAsync(requestUrl);
 
-                var facebookProfile = JsonConvert.DeserializeObject<FacebookProfile>(userJson);
-
-                return facebookProfile;
+                return JsonConvert.DeserializeObject<FacebookProfile>(userJson);
 
             }
             catch (Exception)
             {
                 // On any failure an empty profile is returned instead of null, so callers cannot
                 // rely on null to detect a failed login.
-                var ret = new FacebookProfile();
-
-                return ret;
+                return new FacebookProfile();
             }
         }
     }
