@@ -65,7 +65,7 @@ namespace Mobile.Pages
                 Aspect = Aspect.AspectFit
             };
 
-            var lblDadosAtendimemto = new Label
+            var lblDadosAtendimento = new Label
             {
                 Text = "Dados do atendimento",
                 FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
@@ -195,7 +195,7 @@ namespace Mobile.Pages
                         Spacing = 20,
                         Children =
                         {
-                            lblDadosAtendimemto,
+                            lblDadosAtendimento,
                             lblObservacao,
                             new StackLayout
                             {

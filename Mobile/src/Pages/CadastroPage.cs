@@ -102,14 +102,14 @@ namespace Mobile.Pages
             };
             entrySenha.SetBinding(Entry.TextProperty, "Senha");
 
-            var entryConfimaSenha = new Entry
+            var entryConfirmaSenha = new Entry
             {
                 Placeholder = "Confirmar Senha",
                 Keyboard = Keyboard.Default,
                 IsPassword = true,
                 IsVisible = !isfacebookLogin
             };
-            entryConfimaSenha.SetBinding(Entry.TextProperty, "ConfirmarSenha");
+            entryConfirmaSenha.SetBinding(Entry.TextProperty, "ConfirmarSenha");
 
             var labelAlterarSenha = new Label
             {
@@ -315,7 +315,7 @@ namespace Mobile.Pages
             if (Configuracoes.Usuario == null)
             {
                 lg.Children.Add(entrySenha);
-                lg.Children.Add(entryConfimaSenha);
+                lg.Children.Add(entryConfirmaSenha);
             }
             else
             {

@@ -147,9 +147,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlAlergiaMedicamento = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlAlergiaMedicamento") };
-            Switch switchCreateFlAlergiaMedicamento = new Switch();
-            switchCreateFlAlergiaMedicamento.Toggled += switchFlAlergiaMedicamento_Toggled;
-            switchCreateFlAlergiaMedicamento.SetBinding(Switch.IsToggledProperty, "FlAlergiaMedicamento");
+            Switch switchFlAlergiaMedicamento = new Switch();
+            switchFlAlergiaMedicamento.Toggled += switchFlAlergiaMedicamento_Toggled;
+            switchFlAlergiaMedicamento.SetBinding(Switch.IsToggledProperty, "FlAlergiaMedicamento");
 
 
             entryNmAlergiaMedicamento.Placeholder = "Qual?";
@@ -157,9 +157,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlAlergiaAlimentar = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlAlergiaAlimentar") };
-            Switch switchCreateFlAlergiaAlimentar = new Switch();
-            switchCreateFlAlergiaAlimentar.Toggled += switchFlAlergiaAlimentar_Toggled;
-            switchCreateFlAlergiaAlimentar.SetBinding(Switch.IsToggledProperty, "FlAlergiaAlimentar");
+            Switch switchFlAlergiaAlimentar = new Switch();
+            switchFlAlergiaAlimentar.Toggled += switchFlAlergiaAlimentar_Toggled;
+            switchFlAlergiaAlimentar.SetBinding(Switch.IsToggledProperty, "FlAlergiaAlimentar");
 
 
             entryNmAlergiaAlimentar.Placeholder = "Qual?";
@@ -167,9 +167,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlAlergiaAnimais = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlAlergiaAnimais") };
-            Switch switchCreateFlAlergiaAnimais = new Switch();
-            switchCreateFlAlergiaAnimais.Toggled += switchFlAlergiaAnimais_Toggled;
-            switchCreateFlAlergiaAnimais.SetBinding(Switch.IsToggledProperty, "FlAlergiaAnimais");
+            Switch switchFlAlergiaAnimais = new Switch();
+            switchFlAlergiaAnimais.Toggled += switchFlAlergiaAnimais_Toggled;
+            switchFlAlergiaAnimais.SetBinding(Switch.IsToggledProperty, "FlAlergiaAnimais");
 
 
             entryNmAlergiaAnimais.Placeholder = "Qual?";
@@ -177,9 +177,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlAlergiaProdutosQuimicos = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlAlergiaProdutosQuimicos") };
-            Switch switchCreateFlAlergiaProdutosQuimicos = new Switch();
-            switchCreateFlAlergiaProdutosQuimicos.Toggled += switchFlAlergiaProdutosQuimicos_Toggled;
-            switchCreateFlAlergiaProdutosQuimicos.SetBinding(Switch.IsToggledProperty, "FlAlergiaProdutosQuimicos");
+            Switch switchFlAlergiaProdutosQuimicos = new Switch();
+            switchFlAlergiaProdutosQuimicos.Toggled += switchFlAlergiaProdutosQuimicos_Toggled;
+            switchFlAlergiaProdutosQuimicos.SetBinding(Switch.IsToggledProperty, "FlAlergiaProdutosQuimicos");
 
 
             entryNmAlergiaProdutosQuimicos.Placeholder = "Qual?";
@@ -187,9 +187,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlDeficienciaMotora = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlDeficienciaMotora") };
-            Switch switchCreateFlDeficienciaMotora = new Switch();
-            switchCreateFlDeficienciaMotora.Toggled += switchFlDeficienciaMotora_Toggled;
-            switchCreateFlDeficienciaMotora.SetBinding(Switch.IsToggledProperty, "FlDeficienciaMotora");
+            Switch switchFlDeficienciaMotora = new Switch();
+            switchFlDeficienciaMotora.Toggled += switchFlDeficienciaMotora_Toggled;
+            switchFlDeficienciaMotora.SetBinding(Switch.IsToggledProperty, "FlDeficienciaMotora");
 
 
             entryNmDeficienciaMotora.Placeholder = "Qual?";
@@ -197,9 +197,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlDeficienciaAuditiva = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlDeficienciaAuditiva") };
-            Switch switchCreateFlDeficienciaAuditiva = new Switch();
-            switchCreateFlDeficienciaAuditiva.Toggled += switchFlDeficienciaAuditiva_Toggled;
-            switchCreateFlDeficienciaAuditiva.SetBinding(Switch.IsToggledProperty, "FlDeficienciaAuditiva");
+            Switch switchFlDeficienciaAuditiva = new Switch();
+            switchFlDeficienciaAuditiva.Toggled += switchFlDeficienciaAuditiva_Toggled;
+            switchFlDeficienciaAuditiva.SetBinding(Switch.IsToggledProperty, "FlDeficienciaAuditiva");
 
 
             entryNmDeficienciaAuditiva.Placeholder = "Qual?";
@@ -207,9 +207,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlDeficienciaFala = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlDeficienciaFala") };
-            Switch switchCreateFlDeficienciaFala = new Switch();
-            switchCreateFlDeficienciaFala.Toggled += switchFlDeficienciaFala_Toggled;
-            switchCreateFlDeficienciaFala.SetBinding(Switch.IsToggledProperty, "FlDeficienciaFala");
+            Switch switchFlDeficienciaFala = new Switch();
+            switchFlDeficienciaFala.Toggled += switchFlDeficienciaFala_Toggled;
+            switchFlDeficienciaFala.SetBinding(Switch.IsToggledProperty, "FlDeficienciaFala");
 
 
             entryNmDeficienciaFala.Placeholder = "Qual?";
@@ -217,9 +217,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlDeficienciaVisual = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlDeficienciaVisual") };
-            Switch switchCreateFlDeficienciaVisual = new Switch();
-            switchCreateFlDeficienciaVisual.Toggled += switchFlDeficienciaVisual_Toggled;
-            switchCreateFlDeficienciaVisual.SetBinding(Switch.IsToggledProperty, "FlDeficienciaVisual");
+            Switch switchFlDeficienciaVisual = new Switch();
+            switchFlDeficienciaVisual.Toggled += switchFlDeficienciaVisual_Toggled;
+            switchFlDeficienciaVisual.SetBinding(Switch.IsToggledProperty, "FlDeficienciaVisual");
 
 
             entryNmDeficienciaVisual.Placeholder = "Qual?";
@@ -227,9 +227,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlDoencasCronicas = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlDoencasCronicas") };
-            Switch switchCreateFlDoencasCronicas = new Switch();
-            switchCreateFlDoencasCronicas.Toggled += switchFlDoencasCronicas_Toggled;
-            switchCreateFlDoencasCronicas.SetBinding(Switch.IsToggledProperty, "FlDoencasCronicas");
+            Switch switchFlDoencasCronicas = new Switch();
+            switchFlDoencasCronicas.Toggled += switchFlDoencasCronicas_Toggled;
+            switchFlDoencasCronicas.SetBinding(Switch.IsToggledProperty, "FlDoencasCronicas");
 
 
             entryNmDoencasCronicas.Placeholder = "Qual?";
@@ -237,9 +237,9 @@ namespace Mobile.Pages
 
 
             Label LabelFlGestante = new Label { Text = ReflectionHelpers.Description<FichaMedica>("FlGestante") };
-            Switch switchCreateFlGestante = new Switch();
-            switchCreateFlGestante.Toggled += switchFlGestante_Toggled;
-            switchCreateFlGestante.SetBinding(Switch.IsToggledProperty, "FlGestante");
+            Switch switchFlGestante = new Switch();
+            switchFlGestante.Toggled += switchFlGestante_Toggled;
+            switchFlGestante.SetBinding(Switch.IsToggledProperty, "FlGestante");
 
 			labelSemanasGravidez.Text = ReflectionHelpers.Description<FichaMedica>("SemanasGravidez");
 			// The numeric keyboard is only a hint. What is typed is passed through the binding to
@@ -330,7 +330,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlAlergiaMedicamento,
-					switchCreateFlAlergiaMedicamento,
+					switchFlAlergiaMedicamento,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -343,7 +343,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlAlergiaAlimentar,
-					switchCreateFlAlergiaAlimentar,
+					switchFlAlergiaAlimentar,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -356,7 +356,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlAlergiaAnimais,
-					switchCreateFlAlergiaAnimais,
+					switchFlAlergiaAnimais,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -369,7 +369,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlAlergiaProdutosQuimicos,
-					switchCreateFlAlergiaProdutosQuimicos,
+					switchFlAlergiaProdutosQuimicos,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -382,7 +382,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlDeficienciaMotora,
-					switchCreateFlDeficienciaMotora,
+					switchFlDeficienciaMotora,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -395,7 +395,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlDeficienciaAuditiva,
-					switchCreateFlDeficienciaAuditiva,
+					switchFlDeficienciaAuditiva,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -407,7 +407,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlDeficienciaFala,
-					switchCreateFlDeficienciaFala,
+					switchFlDeficienciaFala,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -420,7 +420,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlDeficienciaVisual,
-					switchCreateFlDeficienciaVisual,
+					switchFlDeficienciaVisual,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -433,7 +433,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlDoencasCronicas,
-					switchCreateFlDoencasCronicas,
+					switchFlDoencasCronicas,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -446,7 +446,7 @@ namespace Mobile.Pages
 						}
 					},
 					LabelFlGestante,
-					switchCreateFlGestante,
+					switchFlGestante,
 					new StackLayout {
 						Orientation = StackOrientation.Vertical,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -487,16 +487,16 @@ namespace Mobile.Pages
 			// supplies the loaded values when the page appears.
 			SwitchFlPossuiPlanoSaude.IsToggled = true;
 			switchUsoMedicamento.IsToggled = true;
-			switchCreateFlAlergiaMedicamento.IsToggled = true;
-			switchCreateFlAlergiaAlimentar.IsToggled = true;
-			switchCreateFlAlergiaAnimais.IsToggled = true;
-			switchCreateFlAlergiaProdutosQuimicos.IsToggled = true;
-			switchCreateFlDeficienciaAuditiva.IsToggled = true;
-			switchCreateFlDeficienciaFala.IsToggled = true;
-			switchCreateFlDeficienciaMotora.IsToggled = true;
-			switchCreateFlDeficienciaVisual.IsToggled = true;
-			switchCreateFlDoencasCronicas.IsToggled = true;
-			switchCreateFlGestante.IsToggled = true;
+			switchFlAlergiaMedicamento.IsToggled = true;
+			switchFlAlergiaAlimentar.IsToggled = true;
+			switchFlAlergiaAnimais.IsToggled = true;
+			switchFlAlergiaProdutosQuimicos.IsToggled = true;
+			switchFlDeficienciaAuditiva.IsToggled = true;
+			switchFlDeficienciaFala.IsToggled = true;
+			switchFlDeficienciaMotora.IsToggled = true;
+			switchFlDeficienciaVisual.IsToggled = true;
+			switchFlDoencasCronicas.IsToggled = true;
+			switchFlGestante.IsToggled = true;
 
 		}
 

@@ -52,7 +52,7 @@ namespace MyApp.Android.CustomRenderers
             base.OnElementChanged(e);
 
             if (Control != null)
-                ((MapView)Control).GetMapAsync(this);            
+                Control.GetMapAsync(this);            
         }
         private void googleMap_MapClick(object sender, GoogleMap.MapClickEventArgs e)
         {
