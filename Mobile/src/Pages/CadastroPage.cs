@@ -279,7 +279,7 @@ namespace Mobile.Pages
             #endregion
 
 
-            var lg = new StackLayout
+            var layout = new StackLayout
             {
                 Padding = new Thickness(15, 20, 15, 0),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -314,17 +314,17 @@ namespace Mobile.Pages
             // that opens the change-password page.
             if (Configuracoes.Usuario == null)
             {
-                lg.Children.Add(entrySenha);
-                lg.Children.Add(entryConfirmaSenha);
+                layout.Children.Add(entrySenha);
+                layout.Children.Add(entryConfirmaSenha);
             }
             else
             {
-                lg.Children.Add(labelAlterarSenha);
+                layout.Children.Add(labelAlterarSenha);
             }
 
-            lg.Children.Add(entryEmail);
+            layout.Children.Add(entryEmail);
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -351,7 +351,7 @@ namespace Mobile.Pages
                     }
             });
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -379,9 +379,9 @@ namespace Mobile.Pages
                     }
             });
 
-            lg.Children.Add(pickerSexo);
+            layout.Children.Add(pickerSexo);
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 Margin = new Thickness(5, 10, 5, 5),
@@ -402,9 +402,9 @@ namespace Mobile.Pages
             });
 
 
-            lg.Children.Add(entryCep);
+            layout.Children.Add(entryCep);
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -431,10 +431,10 @@ namespace Mobile.Pages
                     }
             });
 
-            lg.Children.Add(entryReferenciaComplemento);
-            lg.Children.Add(entryBairro);
+            layout.Children.Add(entryReferenciaComplemento);
+            layout.Children.Add(entryBairro);
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -461,7 +461,7 @@ namespace Mobile.Pages
                     }
             });
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 Margin = new Thickness(0, 15, 0, 0),
                 Children = {
@@ -469,7 +469,7 @@ namespace Mobile.Pages
 					}
             });
 
-            lg.Children.Add(new StackLayout
+            layout.Children.Add(new StackLayout
             {
                 HeightRequest = 5,
                 BackgroundColor = Color.Transparent
@@ -478,7 +478,7 @@ namespace Mobile.Pages
 
             Content = new ScrollView
             {
-                Content = lg
+                Content = layout
             };
 
             entryNome.Focus();

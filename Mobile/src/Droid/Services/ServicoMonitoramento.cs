@@ -171,8 +171,8 @@ namespace Mobile.Droid.Services
                 mLocationManager.RequestLocationUpdates(LocationManager.GpsProvider, LOCATION_INTERVAL, LOCATION_DISTANCE, mLocationListeners[0]);
 
 
-                Sensor _sensorAccelerometer = mSensorManager.GetDefaultSensor(SensorType.Accelerometer);
-                mSensorManager.RegisterListener(mAccelerometerListeners[0], _sensorAccelerometer, SensorDelay.Normal);
+                Sensor sensorAccelerometer = mSensorManager.GetDefaultSensor(SensorType.Accelerometer);
+                mSensorManager.RegisterListener(mAccelerometerListeners[0], sensorAccelerometer, SensorDelay.Normal);
 
 
             }
