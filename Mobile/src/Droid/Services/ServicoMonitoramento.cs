@@ -253,10 +253,10 @@ namespace Mobile.Droid.Services
                     var intent = new Intent(this, typeof(DialogMessageActivity));
                     intent.PutExtra("mensagem", "Foi detectado uma possivel colisão, deseja abrir um chamado?");
 
-                    var mainActivity = (MainActivity)Forms.Context;
+                    var currentActivity = (MainActivity)Forms.Context;
                     // Started from a service, the activity always needs NewTask; ClearTop is added
                     // when MainActivity is alive on O or later.
-                    if (mainActivity.IsDestroyed)
+                    if (currentActivity.IsDestroyed)
                         intent.SetFlags(ActivityFlags.NewTask);
                     else if (Build.VERSION.SdkInt >= BuildVersionCodes.O) 
                         intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
